@@ -1,0 +1,8 @@
+using UnityEngine;
+
+/// <summary>
+/// Reads CharacterData from an object's CharacterInterface.
+/// </summary>
+public class CharacterExtractor : DataExtractor<CharacterInterface, CharacterData> {
+    public CharacterExtractor() { }
+}

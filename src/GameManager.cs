@@ -1,0 +1,17 @@
+using UnityEngine;
+using Sfs2X.Entities;
+using System;
+
+public class GameManager : Singleton<GameManager>
+{
+    public StringUnityEvent OnGetRandomBattleRoomName;
+
+    /// <summary>
+    /// Range's max is exclusive; an empty "battle" group makes list[0] throw.
+    /// </summary>
+    public void GetRandomBattleRoom()
+    {
+        var list = SmartfoxManager.Instance.RoomManager.GetRoomListFromGroup("battle");
+        OnGetRandomBattleRoomName.Invoke(list[UnityEngine.Random.Range(0, list.Count)].Name);
+    }
+}

@@ -1,0 +1,101 @@
+using Sfs2X.Entities.Data;
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.Reflection;
+using UnityEngine;
+
+/// <summary>
+/// Binds a key to a method on a component, with the key optionally read from a string property of
+/// another component.
+/// </summary>
+[Serializable]
+public class KeyMethod
+{
+    [SerializeField]
+    private Component keyComponent;
+    [SerializeField]
+    private string propertyName;
+
+    [SerializeField]
+    private string key;
+    public string Key
+    {
+        get
+        {
+            // An empty key falls back to the named property, so keyComponent and propertyName must
+            // then be set.
+            if (string.IsNullOrEmpty(key))
+            {
+                Type type = keyComponent.GetType();
+                PropertyInfo keyProperty = type.GetProperty(propertyName);
+                var name = keyProperty.GetValue(keyComponent, null) as string;
+                return name;
+            }
+
+            return key;
+        }
+    }
+
+    [SerializeField]
+    private Component methodComponent;
+    [SerializeField]
+    private string methodName;
+
+    public void Invoke(object value)
+    {
+        // Objects are converted via JSON into a new instance of the method's first parameter type,
+        // which needs a parameterless constructor.
+        if (value is SFSObject)
+        {
+            MethodInfo method = methodComponent.GetType().GetMethod(methodName);
+
+            SFSObject sfsObject = (SFSObject)value;
+
+            var methodInfo = method.GetParameters()[0].ParameterType;
+            object info = Activator.CreateInstance(methodInfo);
+
+            JsonUtility.FromJsonOverwrite(sfsObject.ToJson(), info);
+            method.Invoke(methodComponent, new object[] { info });
+        }
+        else if (value is SFSArray)
+        {
+            MethodInfo method = methodComponent.GetType().GetMethod(methodName);
+
+            SFSArray sfsArray = (SFSArray)value;
+
+            // Arrays become a List of the parameter's generic argument, so the target parameter
+            // must be a generic list type.
+            var listType = typeof(List<>).MakeGenericType(method.GetParameters()[0].ParameterType.GetGenericArguments());
+            var ilist = (IList)Activator.CreateInstance(listType);
+            foreach (var sfsObjOrString in sfsArray)
+            {
+                // Object elements are converted to that element type; other elements are added as
+                // they are.
+                if (sfsObjOrString is SFSObject)
+                {
+                    SFSObject sfsObject = (SFSObject)sfsObjOrString;
+
+                    var methodInfo = method.GetParameters()[0].ParameterType.GetGenericArguments()[0];
+                    object info = Activator.CreateInstance(methodInfo);
+
+                    JsonUtility.FromJsonOverwrite(sfsObject.ToJson(), info);
+                    ilist.Add(info);
+                }
+                else
+                {
+                    ilist.Add(sfsObjOrString);
+                }
+            }
+
+            method.Invoke(methodComponent, new object[] { ilist });
+        }
+        else
+        {
+            // Plain values need a method whose single parameter type exactly matches the runtime
+            // value type.
+            MethodInfo method = methodComponent.GetType().GetMethod(methodName, new Type[] { value.GetType() });
+            method.Invoke(methodComponent, new object[] { value });
+        }
+    }
+}

@@ -1,0 +1,33 @@
+using Sfs2X.Entities;
+using UnityEngine;
+using UnityEngine.Events;
+
+public class LeaveRoomRequestTrigger : MonoBehaviour
+{
+    /// <summary>
+    /// Null leaves the default room; otherwise that room is left.
+    /// </summary>
+    public Room Room { get; set; }
+
+    public UnityEvent OnLeaveRoomEvent;
+
+    public void Send()
+    {
+        // Completes on the first user-exit event after sending, then unsubscribes.
+        SmartfoxManager.Instance.OnUserExitRoom.AddListener(OnUserExitRoom);
+        if (Room == null)
+        {
+            SmartfoxManager.Instance.SendLeaveRoomRequest();
+        }
+        else
+        {
+            SmartfoxManager.Instance.SendLeaveRoomRequest(Room);
+        }
+    }
+
+    private void OnUserExitRoom(Sfs2X.Core.BaseEvent evt)
+    {
+        SmartfoxManager.Instance.OnUserExitRoom.RemoveListener(OnUserExitRoom);
+        OnLeaveRoomEvent.Invoke();
+    }
+}

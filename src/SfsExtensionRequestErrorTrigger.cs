@@ -1,0 +1,32 @@
+using UnityEngine;
+using UnityEngine.Events;
+using Sfs2X;
+using Sfs2X.Core;
+using Sfs2X.Logging;
+using Sfs2X.Entities.Data;
+
+public class SfsExtensionRequestErrorTrigger : MonoBehaviour
+{
+    public StringUnityEvent OnErrorMessage;
+
+
+    private void Start()
+    {
+        // Subscribed in Start with no matching removal, so the listener stays on the manager after
+        // this object is gone.
+        SmartfoxManager.Instance.OnExtensionResponseError.AddListener(this.OnExtensionResponseError);
+    }
+
+    private void OnExtensionResponseError(BaseEvent evt)
+    {
+        // Every extension response reaches this handler, so only the "extension.error" command is
+        // turned into an error message.
+        string cmd = (string) evt.Params["cmd"];
+
+        if (cmd == "extension.error")
+        {
+            SFSObject response = (SFSObject) evt.Params["params"];
+            OnErrorMessage.Invoke(response.GetUtfString("message"));
+        }
+    }
+}
