@@ -1,5 +1,6 @@
 using UnityEngine;
 using UnityEngine.Events;
+using Smartfox;
 
 public class BattlefieldInterface : DataInterface<BattlefieldData> {
     public StringUnityEvent OnNameChange;

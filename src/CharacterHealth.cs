@@ -48,12 +48,16 @@ public class CharacterHealth : MonoBehaviour {
             animator.SetFloat("Health", curHealth / maxHealth);
             OnCurHealthChange.Invoke(curHealth);
 
-            // The zero-health event fires only once per component, even if health later rises and
-            // falls again.
+            // The zero-health event fires once for each fall to zero; health rising again re-arms
+            // it.
             if (curHealth == 0 && OnZeroHealthFired == false)
             {
                 OnZeroHealthFired = true;
                 OnZeroHealth.Invoke();
+            }
+            else if (curHealth != 0)
+            {
+                OnZeroHealthFired = false;
             }
             
         }

@@ -1,5 +1,6 @@
 using UnityEngine;
 using UnityEngine.Events;
+using Smartfox;
 
 public class CharacterInterface : DataInterface<CharacterData> {
     public StringUnityEvent OnNameChange;

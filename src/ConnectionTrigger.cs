@@ -1,5 +1,6 @@
 using UnityEngine;
 using UnityEngine.Events;
+using Smartfox;
 
 /// <summary>
 /// Exposes connection results as inspector events so designers can wire reactions without code.

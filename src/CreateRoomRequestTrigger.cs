@@ -84,7 +84,9 @@ public class CreateRoomRequestTrigger : MonoBehaviour
     private void OnRoomCreationError(BaseEvent evt)
     {
         Debug.Log("SDfwefwef");
-        // On failure the success listener stays registered and no event is raised.
+        // On failure both completion listeners are removed too and no event is raised.
+        SmartfoxManager.Instance.OnRoomAdded.RemoveListener(OnRoomAdded);
+        SmartfoxManager.Instance.OnRoomJoin.RemoveListener(OnRoomJoin);
         SmartfoxManager.Instance.OnRoomCreationError.RemoveListener(OnRoomCreationError);
     }
 }

@@ -1,6 +1,7 @@
 using UnityEngine;
 using Sfs2X.Entities;
 using System;
+using Smartfox;
 
 public class GameManager : Singleton<GameManager>
 {

@@ -16,7 +16,7 @@ public class KeyList : MonoBehaviour
     {
         get
         {
-            return "RED";
+            return selected.Key;
         }
     }
 

@@ -22,10 +22,11 @@ public class NumberText : ObjectId
         {
             int num = int.Parse(values[i].ToString());
             DigitText dt;
-            // Existing children are reused; extras left from a longer number stay untouched.
+            // Existing children are reused; extras left from a longer number are hidden below.
             if (i < transform.childCount)
             {
                 dt = transform.GetChild(i).GetComponent<DigitText>();
+                dt.gameObject.SetActive(true);
             }
             else
             {
@@ -35,6 +36,10 @@ public class NumberText : ObjectId
             dt.Digit = num;
             dt.transform.localPosition = Vector3.right * (start + (i * width));
             dt.GetComponent<SpriteRenderer>().color = color;
+        }
+        for (int i = values.Length; i < transform.childCount; i++)
+        {
+            transform.GetChild(i).gameObject.SetActive(false);
         }
     }
 }

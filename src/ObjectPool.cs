@@ -55,6 +55,7 @@ public class ObjectPool<T> : MonoBehaviour where T : ObjectId
         if (objectToGet == null && !onlyPooled)
         {
             objectToGet = PoolObject();
+            objectToGet.gameObject.SetActive(true);
         }
 
         return objectToGet;

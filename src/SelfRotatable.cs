@@ -8,7 +8,7 @@ public class SelfRotatable : MonoBehaviour
     // Update is called once per frame
     void Update()
     {
-        // Uses fixedDeltaTime, so rotation per frame is constant whatever the frame time.
-        transform.Rotate(Direction * Speed * Time.fixedDeltaTime);
+        // Uses the frame's time, so the speed is per second whatever the frame rate.
+        transform.Rotate(Direction * Speed * Time.deltaTime);
     }
 }

@@ -4,6 +4,7 @@ using Sfs2X;
 using Sfs2X.Core;
 using Sfs2X.Logging;
 using Sfs2X.Entities.Data;
+using Smartfox;
 
 public class SfsExtensionRequestErrorTrigger : MonoBehaviour
 {

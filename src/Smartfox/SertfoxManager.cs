@@ -13,6 +13,7 @@ using Sfs2X.Logging;
 using Sfs2X.Requests;
 using Sfs2X.Requests.MMO;
 using Sfs2X.Util;
+using Smartfox;
 
 namespace Smartfox
 {

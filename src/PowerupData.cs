@@ -1,0 +1,8 @@
+using UnityEngine;
+
+[System.Serializable]
+public class PowerupData
+{
+    public int Id;
+    public Vector2 Position;
+}

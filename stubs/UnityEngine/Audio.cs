@@ -1,0 +1,46 @@
+// Stand-in for the Unity engine's AudioClip and AudioSource (UnityEngine): playing state only, no audio device.
+namespace UnityEngine
+{
+    public class AudioClip : Object
+    {
+        public int samples { get; private set; }
+        public int channels { get; private set; }
+        public int frequency { get; private set; }
+        public float length => frequency > 0 ? (float)samples / frequency : 0f;
+
+        public static AudioClip Create(string name, int lengthSamples, int channels, int frequency, bool stream)
+        {
+            return new AudioClip { name = name, samples = lengthSamples, channels = channels, frequency = frequency };
+        }
+    }
+
+    public class AudioSource : Behaviour
+    {
+        [field: SerializeField] public AudioClip clip { get; set; }
+        [field: SerializeField] public float volume { get; set; } = 1f;
+        [field: SerializeField] public bool loop { get; set; }
+        public bool isPlaying { get; private set; }
+
+        // The host reads what the last one-shot played and how loud.
+        public AudioClip LastOneShot { get; private set; }
+        public float LastOneShotVolume { get; private set; }
+        public int OneShotCount { get; private set; }
+
+        public void Play()
+        {
+            isPlaying = clip != null;
+        }
+
+        public void Stop()
+        {
+            isPlaying = false;
+        }
+
+        public void PlayOneShot(AudioClip clip, float volumeScale = 1f)
+        {
+            LastOneShot = clip;
+            LastOneShotVolume = volumeScale;
+            OneShotCount++;
+        }
+    }
+}

@@ -1,0 +1,180 @@
+// Stand-in for the Unity engine's rendering types (UnityEngine): Texture2D, Sprite, renderers, ParticleSystem modules, Animator; nothing is drawn.
+using System.Collections.Generic;
+
+namespace UnityEngine
+{
+    public class Texture2D : Object
+    {
+        public Texture2D(int width, int height)
+        {
+            this.width = width;
+            this.height = height;
+        }
+
+        public int width { get; }
+        public int height { get; }
+    }
+
+    public class Sprite : Object
+    {
+        public Texture2D texture { get; private set; }
+        public Rect rect { get; private set; }
+        public float pixelsPerUnit { get; private set; }
+        // In pixels from the rect's lower left corner, as the engine reports it.
+        public Vector2 pivot { get; private set; }
+        public Bounds bounds { get; private set; }
+        public Vector2[] vertices { get; private set; }
+
+        public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot, float pixelsPerUnit = 100f)
+        {
+            float w = rect.width / pixelsPerUnit, h = rect.height / pixelsPerUnit;
+            Vector2 lo = new Vector2(-pivot.x * w, -pivot.y * h), hi = lo + new Vector2(w, h);
+            return new Sprite
+            {
+                texture = texture,
+                rect = rect,
+                pixelsPerUnit = pixelsPerUnit,
+                pivot = Vector2.Scale(pivot, rect.size),
+                bounds = new Bounds((lo + hi) / 2f, new Vector3(w, h, 0f)),
+                vertices = new[] { lo, new Vector2(lo.x, hi.y), hi, new Vector2(hi.x, lo.y) },
+            };
+        }
+    }
+
+    public class Renderer : Component
+    {
+        [field: SerializeField] public bool enabled { get; set; } = true;
+        [field: SerializeField] public int sortingOrder { get; set; }
+        // Set by the engine driver when the host reports visibility.
+        public bool isVisible { get; internal set; }
+        public virtual Bounds bounds => new Bounds(transform.position, Vector3.zero);
+    }
+
+    public class SpriteRenderer : Renderer
+    {
+        [field: SerializeField] public Sprite sprite { get; set; }
+        [field: SerializeField] public Color color { get; set; } = Color.white;
+
+        public override Bounds bounds
+        {
+            get
+            {
+                if (sprite == null) return base.bounds;
+                Vector3 s = transform.lossyScale, abs = new Vector3(Mathf.Abs(s.x), Mathf.Abs(s.y), Mathf.Abs(s.z));
+                Bounds b = sprite.bounds;
+                return new Bounds(transform.position + Vector3.Scale(b.center, s), Vector3.Scale(b.size, abs));
+            }
+        }
+    }
+
+    public class LineRenderer : Renderer
+    {
+        [SerializeField] private Vector3[] positions = new Vector3[0];
+        [field: SerializeField] public float startWidth { get; set; } = 1f;
+        [field: SerializeField] public float endWidth { get; set; } = 1f;
+        [field: SerializeField] public bool useWorldSpace { get; set; } = true;
+
+        public int positionCount
+        {
+            get { return positions.Length; }
+            set { System.Array.Resize(ref positions, value); }
+        }
+
+        // Writes to a fresh array, so a copied renderer never shares its points with the original.
+        public void SetPosition(int index, Vector3 position)
+        {
+            positions = (Vector3[])positions.Clone();
+            positions[index] = position;
+        }
+
+        public Vector3 GetPosition(int index) => positions[index];
+    }
+
+    public class ParticleSystem : Component
+    {
+        [SerializeField] private float startSize = 1f;
+        [SerializeField] private float shapeRadius = 1f;
+
+        public bool isPlaying { get; private set; }
+        public MainModule main => new MainModule(this);
+        public ShapeModule shape => new ShapeModule(this);
+
+        public void Play()
+        {
+            isPlaying = true;
+        }
+
+        public void Stop()
+        {
+            isPlaying = false;
+        }
+
+        public struct MinMaxCurve
+        {
+            public float constant;
+
+            public MinMaxCurve(float constant)
+            {
+                this.constant = constant;
+            }
+
+            public static implicit operator MinMaxCurve(float constant) => new MinMaxCurve(constant);
+        }
+
+        public struct MainModule
+        {
+            private readonly ParticleSystem system;
+
+            internal MainModule(ParticleSystem system)
+            {
+                this.system = system;
+            }
+
+            public MinMaxCurve startSize
+            {
+                get { return new MinMaxCurve(system.startSize); }
+                set { system.startSize = value.constant; }
+            }
+        }
+
+        public struct ShapeModule
+        {
+            private readonly ParticleSystem system;
+
+            internal ShapeModule(ParticleSystem system)
+            {
+                this.system = system;
+            }
+
+            public float radius
+            {
+                get { return system.shapeRadius; }
+                set { system.shapeRadius = value; }
+            }
+        }
+    }
+
+    public class RuntimeAnimatorController : Object
+    {
+        public RuntimeAnimatorController(string name)
+        {
+            this.name = name;
+        }
+    }
+
+    public class Animator : Behaviour
+    {
+        private readonly Dictionary<string, object> parameters = new Dictionary<string, object>();
+
+        [field: SerializeField] public RuntimeAnimatorController runtimeAnimatorController { get; set; }
+
+        public void SetFloat(string name, float value) => parameters[name] = value;
+        public float GetFloat(string name) => parameters.TryGetValue(name, out object v) ? (float)v : 0f;
+        public void SetBool(string name, bool value) => parameters[name] = value;
+        public bool GetBool(string name) => parameters.TryGetValue(name, out object v) && (bool)v;
+        public void SetInteger(string name, int value) => parameters[name] = value;
+        public int GetInteger(string name) => parameters.TryGetValue(name, out object v) ? (int)v : 0;
+        public void SetTrigger(string name) => parameters[name] = true;
+        public void ResetTrigger(string name) => parameters[name] = false;
+    }
+}

@@ -1,0 +1,74 @@
+// Stand-in for the Unity engine's UI components (UnityEngine.UI) and CanvasGroup (UnityEngine): state only, nothing is drawn.
+using UnityEngine.Events;
+
+namespace UnityEngine
+{
+    public class CanvasGroup : Component
+    {
+        [field: SerializeField] public float alpha { get; set; } = 1f;
+        [field: SerializeField] public bool interactable { get; set; } = true;
+        [field: SerializeField] public bool blocksRaycasts { get; set; } = true;
+    }
+}
+
+namespace UnityEngine.UI
+{
+    public class Text : Behaviour
+    {
+        [field: SerializeField] public string text { get; set; } = "";
+        [field: SerializeField] public Color color { get; set; } = Color.black;
+    }
+
+    public class Slider : Behaviour
+    {
+        [System.Serializable]
+        public class SliderEvent : UnityEvent<float>
+        {
+        }
+
+        [SerializeField] private float m_MinValue;
+        [SerializeField] private float m_MaxValue = 1f;
+        [SerializeField] private float m_Value;
+
+        [field: SerializeField] public SliderEvent onValueChanged { get; set; } = new SliderEvent();
+
+        public float minValue
+        {
+            get { return m_MinValue; }
+            set { m_MinValue = value; Set(m_Value, true); }
+        }
+
+        public float maxValue
+        {
+            get { return m_MaxValue; }
+            set { m_MaxValue = value; Set(m_Value, true); }
+        }
+
+        public float value
+        {
+            get { return m_Value; }
+            set { Set(value, true); }
+        }
+
+        public void SetValueWithoutNotify(float input) => Set(input, false);
+
+        private void Set(float input, bool notify)
+        {
+            float v = Mathf.Clamp(input, m_MinValue, m_MaxValue);
+            if (v == m_Value) return;
+            m_Value = v;
+            if (notify) onValueChanged.Invoke(v);
+        }
+    }
+
+    public class ScrollRect : Behaviour
+    {
+        [field: SerializeField] public RectTransform content { get; set; }
+    }
+
+    public class HorizontalLayoutGroup : Component
+    {
+        [field: SerializeField] public float spacing { get; set; }
+        [field: SerializeField] public RectOffset padding { get; set; } = new RectOffset();
+    }
+}
