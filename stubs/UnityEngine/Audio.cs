@@ -16,9 +16,9 @@ namespace UnityEngine
 
     public class AudioSource : Behaviour
     {
-        [field: SerializeField] public AudioClip clip { get; set; }
-        [field: SerializeField] public float volume { get; set; } = 1f;
-        [field: SerializeField] public bool loop { get; set; }
+        public AudioClip clip { get; set; }
+        public float volume { get; set; } = 1f;
+        public bool loop { get; set; }
         public bool isPlaying { get; private set; }
 
         // The host reads what the last one-shot played and how loud.

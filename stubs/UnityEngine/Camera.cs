@@ -3,8 +3,8 @@ namespace UnityEngine
 {
     public class Camera : Behaviour
     {
-        [field: SerializeField] public bool orthographic { get; set; } = true;
-        [field: SerializeField] public float orthographicSize { get; set; } = 5f;
+        public bool orthographic { get; set; } = true;
+        public float orthographicSize { get; set; } = 5f;
 
         public int pixelWidth => Screen.width;
         public int pixelHeight => Screen.height;

@@ -56,9 +56,9 @@ namespace UnityEngine
 
         public void Invoke(string methodName, float time) => Engine.invokes.Add(new Engine.PendingInvoke(this, methodName, Engine.now + time));
 
-        public void CancelInvoke() => Engine.invokes.RemoveAll(i => i.target == this);
+        public void CancelInvoke() => Engine.invokes.RemoveAll(i => i.Target == this);
 
-        public void CancelInvoke(string methodName) => Engine.invokes.RemoveAll(i => i.target == this && i.method == methodName);
+        public void CancelInvoke(string methodName) => Engine.invokes.RemoveAll(i => i.Target == this && i.Method == methodName);
     }
 
     public class ScriptableObject : Object

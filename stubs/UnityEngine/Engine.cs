@@ -10,19 +10,7 @@ namespace UnityEngine
 {
     public static class Engine
     {
-        internal sealed class PendingInvoke
-        {
-            internal readonly MonoBehaviour target;
-            internal readonly string method;
-            internal readonly double due;
-
-            internal PendingInvoke(MonoBehaviour target, string method, double due)
-            {
-                this.target = target;
-                this.method = method;
-                this.due = due;
-            }
-        }
+        internal sealed record PendingInvoke(MonoBehaviour Target, string Method, double Due);
 
         internal static readonly List<GameObject> objects = new List<GameObject>();
         internal static readonly List<Coroutine> coroutines = new List<Coroutine>();
@@ -137,8 +125,8 @@ namespace UnityEngine
             }
             foreach (PendingInvoke invoke in invokes.ToArray())
             {
-                if (invoke.due > now + 1e-5 || !invokes.Remove(invoke)) continue;
-                if (!invoke.target.destroyed) Call(invoke.target, invoke.method);
+                if (invoke.Due > now + 1e-5 || !invokes.Remove(invoke)) continue;
+                if (!invoke.Target.destroyed) Call(invoke.Target, invoke.Method);
             }
             Send("LateUpdate");
             foreach ((string name, AsyncOperation operation) in pendingLoads.ToArray())
@@ -446,7 +434,7 @@ namespace UnityEngine
                 }
                 c.gameObject.components.Remove(c);
                 c.destroyed = true;
-                invokes.RemoveAll(i => i.target == c);
+                invokes.RemoveAll(i => i.Target == c);
             }
             else o.destroyed = true;
         }
@@ -472,7 +460,7 @@ namespace UnityEngine
                 objects.Remove(go);
             }
             StopCoroutines(co => co.owner.destroyed);
-            invokes.RemoveAll(i => i.target.destroyed);
+            invokes.RemoveAll(i => i.Target.destroyed);
             root.transform.parentTransform?.children.Remove(root.transform);
         }
 

@@ -43,8 +43,8 @@ namespace UnityEngine
 
     public class Renderer : Component
     {
-        [field: SerializeField] public bool enabled { get; set; } = true;
-        [field: SerializeField] public int sortingOrder { get; set; }
+        public bool enabled { get; set; } = true;
+        public int sortingOrder { get; set; }
         // Set by the engine driver when the host reports visibility.
         public bool isVisible { get; internal set; }
         public virtual Bounds bounds => new Bounds(transform.position, Vector3.zero);
@@ -52,8 +52,8 @@ namespace UnityEngine
 
     public class SpriteRenderer : Renderer
     {
-        [field: SerializeField] public Sprite sprite { get; set; }
-        [field: SerializeField] public Color color { get; set; } = Color.white;
+        public Sprite sprite { get; set; }
+        public Color color { get; set; } = Color.white;
 
         public override Bounds bounds
         {
@@ -69,10 +69,10 @@ namespace UnityEngine
 
     public class LineRenderer : Renderer
     {
-        [SerializeField] private Vector3[] positions = new Vector3[0];
-        [field: SerializeField] public float startWidth { get; set; } = 1f;
-        [field: SerializeField] public float endWidth { get; set; } = 1f;
-        [field: SerializeField] public bool useWorldSpace { get; set; } = true;
+        private Vector3[] positions = new Vector3[0];
+        public float startWidth { get; set; } = 1f;
+        public float endWidth { get; set; } = 1f;
+        public bool useWorldSpace { get; set; } = true;
 
         public int positionCount
         {
@@ -80,20 +80,15 @@ namespace UnityEngine
             set { System.Array.Resize(ref positions, value); }
         }
 
-        // Writes to a fresh array, so a copied renderer never shares its points with the original.
-        public void SetPosition(int index, Vector3 position)
-        {
-            positions = (Vector3[])positions.Clone();
-            positions[index] = position;
-        }
+        public void SetPosition(int index, Vector3 position) => positions[index] = position;
 
         public Vector3 GetPosition(int index) => positions[index];
     }
 
     public class ParticleSystem : Component
     {
-        [SerializeField] private float startSize = 1f;
-        [SerializeField] private float shapeRadius = 1f;
+        private float startSize = 1f;
+        private float shapeRadius = 1f;
 
         public bool isPlaying { get; private set; }
         public MainModule main => new MainModule(this);
@@ -166,7 +161,7 @@ namespace UnityEngine
     {
         private readonly Dictionary<string, object> parameters = new Dictionary<string, object>();
 
-        [field: SerializeField] public RuntimeAnimatorController runtimeAnimatorController { get; set; }
+        public RuntimeAnimatorController runtimeAnimatorController { get; set; }
 
         public void SetFloat(string name, float value) => parameters[name] = value;
         public float GetFloat(string name) => parameters.TryGetValue(name, out object v) ? (float)v : 0f;

@@ -62,8 +62,6 @@ namespace UnityEngine
             return Vector3.Scale(Quaternion.Inverse(localRotation) * (p - localPosition), Inverse(localScale));
         }
 
-        public Vector3 TransformDirection(Vector3 direction) => rotation * direction;
-
         static Vector3 Inverse(Vector3 s) => new Vector3(s.x == 0 ? 0 : 1 / s.x, s.y == 0 ? 0 : 1 / s.y, s.z == 0 ? 0 : 1 / s.z);
 
         public Transform parent
@@ -110,8 +108,6 @@ namespace UnityEngine
         public void Translate(Vector3 translation) => position += rotation * translation;
 
         public void Rotate(Vector3 eulers) => localRotation = localRotation * Quaternion.Euler(eulers);
-
-        public void Rotate(float xAngle, float yAngle, float zAngle) => Rotate(new Vector3(xAngle, yAngle, zAngle));
 
         internal virtual void CopyLocal(Transform from)
         {

@@ -5,9 +5,9 @@ namespace UnityEngine
 {
     public class CanvasGroup : Component
     {
-        [field: SerializeField] public float alpha { get; set; } = 1f;
-        [field: SerializeField] public bool interactable { get; set; } = true;
-        [field: SerializeField] public bool blocksRaycasts { get; set; } = true;
+        public float alpha { get; set; } = 1f;
+        public bool interactable { get; set; } = true;
+        public bool blocksRaycasts { get; set; } = true;
     }
 }
 
@@ -15,8 +15,8 @@ namespace UnityEngine.UI
 {
     public class Text : Behaviour
     {
-        [field: SerializeField] public string text { get; set; } = "";
-        [field: SerializeField] public Color color { get; set; } = Color.black;
+        public string text { get; set; } = "";
+        public Color color { get; set; } = Color.black;
     }
 
     public class Slider : Behaviour
@@ -26,11 +26,11 @@ namespace UnityEngine.UI
         {
         }
 
-        [SerializeField] private float m_MinValue;
-        [SerializeField] private float m_MaxValue = 1f;
-        [SerializeField] private float m_Value;
+        private float m_MinValue;
+        private float m_MaxValue = 1f;
+        private float m_Value;
 
-        [field: SerializeField] public SliderEvent onValueChanged { get; set; } = new SliderEvent();
+        public SliderEvent onValueChanged { get; set; } = new SliderEvent();
 
         public float minValue
         {
@@ -63,12 +63,12 @@ namespace UnityEngine.UI
 
     public class ScrollRect : Behaviour
     {
-        [field: SerializeField] public RectTransform content { get; set; }
+        public RectTransform content { get; set; }
     }
 
     public class HorizontalLayoutGroup : Component
     {
-        [field: SerializeField] public float spacing { get; set; }
-        [field: SerializeField] public RectOffset padding { get; set; } = new RectOffset();
+        public float spacing { get; set; }
+        public RectOffset padding { get; set; } = new RectOffset();
     }
 }
