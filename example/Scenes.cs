@@ -354,7 +354,7 @@ public static class Scenes
 
     /// <summary>
     /// An explosion as the bullets make it: the damage carrying the bullet id, the carve, the blast
-    /// trigger and the "Ripple" particles.
+    /// trigger and the "Ripple" particles; it is gone once its particles have played for a second.
     /// </summary>
     static GameObject ExplosionPrefab()
     {
@@ -363,6 +363,10 @@ public static class Scenes
         explosion.AddComponent<Damage>();
         explosion.AddComponent<Destructible2D.D2dExplosion>();
         explosion.AddComponent<CircleCollider2D>().isTrigger = true;
+        var main = explosion.AddComponent<ParticleSystem>().main;
+        main.loop = false;
+        main.duration = 1;
+        main.stopAction = ParticleSystemStopAction.Destroy;
         var ripple = new GameObject("Ripple");
         ripple.transform.SetParent(explosion.transform, false);
         ripple.AddComponent<ParticleSystem>();
@@ -378,7 +382,7 @@ public static class Scenes
 
     /// <summary>
     /// The player's rocket: it travels the aimed path through the fluid and explodes at its end,
-    /// with the camera following.
+    /// with the camera following, and is gone with its explosion.
     /// </summary>
     static GameObject BulletPrefab()
     {
@@ -389,6 +393,7 @@ public static class Scenes
         var explosable = bullet.AddComponent<BulletController>().GetComponent<Explosable>();
         Explosive(explosable);
         bullet.GetComponent<TravelToDestinations>().OnDestinationReached.AddPersistentListener(explosable, "Explode", true);
+        explosable.OnExplosion.AddPersistentListener(bullet, "SetActive", false);
         return bullet;
     }
 

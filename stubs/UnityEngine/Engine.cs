@@ -129,6 +129,11 @@ namespace UnityEngine
                 if (!invoke.Target.destroyed) Call(invoke.Target, invoke.Method);
             }
             Send("LateUpdate");
+            foreach (GameObject go in objects.ToArray())
+            {
+                if (!go.live) continue;
+                foreach (ParticleSystem system in go.components.OfType<ParticleSystem>().ToArray()) system.Step(deltaTime);
+            }
             foreach ((string name, AsyncOperation operation) in pendingLoads.ToArray())
             {
                 pendingLoads.RemoveAt(0);

@@ -85,14 +85,49 @@ namespace UnityEngine
         public Vector3 GetPosition(int index) => positions[index];
     }
 
+    public enum ParticleSystemStopAction
+    {
+        None,
+        Disable,
+        Destroy
+    }
+
     public class ParticleSystem : Component
     {
         private float startSize = 1f;
         private float shapeRadius = 1f;
+        private float duration = 5f;
+        private bool loop = true;
+        private ParticleSystemStopAction stopAction;
+        private float played;
+        private bool started;
 
         public bool isPlaying { get; private set; }
         public MainModule main => new MainModule(this);
         public ShapeModule shape => new ShapeModule(this);
+
+        // Plays on awake in the scene; a system that does not loop stops after its duration and then
+        // takes its stop action, as the engine does.
+        internal void Step(float deltaTime)
+        {
+            if (!started)
+            {
+                started = isPlaying = true;
+            }
+            played += deltaTime;
+            if (isPlaying && !loop && played >= duration)
+            {
+                isPlaying = false;
+                if (stopAction == ParticleSystemStopAction.Destroy)
+                {
+                    Destroy(gameObject);
+                }
+                else if (stopAction == ParticleSystemStopAction.Disable)
+                {
+                    gameObject.SetActive(false);
+                }
+            }
+        }
 
         public void Play()
         {
@@ -129,6 +164,24 @@ namespace UnityEngine
             {
                 get { return new MinMaxCurve(system.startSize); }
                 set { system.startSize = value.constant; }
+            }
+
+            public float duration
+            {
+                get { return system.duration; }
+                set { system.duration = value; }
+            }
+
+            public bool loop
+            {
+                get { return system.loop; }
+                set { system.loop = value; }
+            }
+
+            public ParticleSystemStopAction stopAction
+            {
+                get { return system.stopAction; }
+                set { system.stopAction = value; }
             }
         }
 
