@@ -161,6 +161,12 @@ public class BattleTests : GameTest
         Assert.Equal("yellow", enemy.Character.Key);
         Assert.Equal(new Vector3(6, 2, 0), enemy.transform.position);
         Assert.Equal(100, enemy.GetComponent<CharacterHealth>().CurHealth);
+        var seen = new List<int>();
+        enemy.OnBecameVisibleEvent.AddListener(seen.Add);
+        enemy.OnBecameInvisibleEvent.AddListener((id, at) => seen.Add(-id));
+        Engine.SetVisible(enemy.gameObject, false);
+        Engine.SetVisible(enemy.gameObject, true);
+        Assert.Equal(new[] { -enemy.Id, enemy.Id }, seen);
         Server.SetUserVariables(Server.GetUser("Bob"), new SFSUserVariable("p", P(9, 4)));
         Engine.Run(2);
         Assert.Equal(9, enemy.transform.position.x, 1);

@@ -6,22 +6,12 @@ namespace GoogleMobileAds.Api
 {
     public enum AdPosition
     {
-        Top,
-        Bottom
+        Top
     }
 
     public class AdSize
     {
-        public static readonly AdSize Banner = new AdSize(320, 50);
-
-        public AdSize(int width, int height)
-        {
-            Width = width;
-            Height = height;
-        }
-
-        public int Width { get; }
-        public int Height { get; }
+        public static readonly AdSize Banner = new AdSize();
     }
 
     public class AdRequest
@@ -33,11 +23,6 @@ namespace GoogleMobileAds.Api
                 return new AdRequest();
             }
         }
-    }
-
-    public class AdFailedToLoadEventArgs : EventArgs
-    {
-        public string Message { get; set; }
     }
 
     public class BannerView
@@ -56,13 +41,9 @@ namespace GoogleMobileAds.Api
         public BannerView(string adUnitId, AdSize size, AdPosition position)
         {
             AdUnitId = adUnitId;
-            Size = size;
-            Position = position;
         }
 
         public string AdUnitId { get; }
-        public AdSize Size { get; }
-        public AdPosition Position { get; }
         public bool IsLoaded { get; private set; }
         public bool IsDestroyed { get; private set; }
 
@@ -85,8 +66,7 @@ namespace GoogleMobileAds.Api
             }
             else
             {
-                var message = "Invalid ad unit id: '" + AdUnitId + "'";
-                OnAdFailedToLoad?.Invoke(this, new AdFailedToLoadEventArgs { Message = message });
+                OnAdFailedToLoad?.Invoke(this, EventArgs.Empty);
             }
         }
 

@@ -24,12 +24,7 @@ namespace Sfs2X.Core
         }
 
         public string Type { get; }
-        public IDictionary<string, object> Params { get; set; }
-
-        public override string ToString()
-        {
-            return "[Event: " + Type + "]";
-        }
+        public IDictionary<string, object> Params { get; }
     }
 
     public class SFSEvent : BaseEvent
@@ -44,7 +39,6 @@ namespace Sfs2X.Core
         public const string LOGOUT = "logout";
         public const string EXTENSION_RESPONSE = "extensionResponse";
         public const string ROOM_ADD = "roomAdd";
-        public const string ROOM_REMOVE = "roomRemove";
         public const string ROOM_CREATION_ERROR = "roomCreationError";
         public const string ROOM_JOIN = "roomJoin";
         public const string ROOM_JOIN_ERROR = "roomJoinError";

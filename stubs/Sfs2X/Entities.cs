@@ -12,8 +12,6 @@ namespace Sfs2X.Entities
         bool IsItMe { get; }
         Vec3D AOIEntryPoint { get; set; }
         UserVariable GetVariable(string name);
-        bool ContainsVariable(string name);
-        List<UserVariable> GetVariables();
     }
 
     public interface Room
@@ -26,9 +24,6 @@ namespace Sfs2X.Entities
         int MaxUsers { get; }
         int UserCount { get; }
         RoomVariable GetVariable(string name);
-        bool ContainsVariable(string name);
-        List<RoomVariable> GetVariables();
-        List<User> GetUserList();
     }
 
     public interface IMMOItem
@@ -37,7 +32,6 @@ namespace Sfs2X.Entities
         Vec3D AOIEntryPoint { get; set; }
         IMMOItemVariable GetVariable(string name);
         bool ContainsVariable(string name);
-        List<IMMOItemVariable> GetVariables();
     }
 
     // Variables by name; setting a null-valued variable deletes it.
@@ -78,8 +72,6 @@ namespace Sfs2X.Entities
         public bool IsItMe { get; }
         public Vec3D AOIEntryPoint { get; set; }
         public UserVariable GetVariable(string name) => Vars.Get(name);
-        public bool ContainsVariable(string name) => Vars.ContainsKey(name);
-        public List<UserVariable> GetVariables() => new List<UserVariable>(Vars.Values);
         public override string ToString() => "[User: " + Name + ", Id: " + Id + "]";
     }
 
@@ -105,11 +97,6 @@ namespace Sfs2X.Entities
         public int MaxUsers { get; set; }
         public int UserCount { get; set; }
         public RoomVariable GetVariable(string name) => Vars.Get(name);
-        public bool ContainsVariable(string name) => Vars.ContainsKey(name);
-        public List<RoomVariable> GetVariables() => new List<RoomVariable>(Vars.Values);
-        public List<User> GetUserList() => new List<User>(Users);
-        public User GetUserById(int id) => Users.Find(u => u.Id == id);
-        public override string ToString() => "[Room: " + Name + ", Id: " + Id + ", GroupId: " + GroupId + "]";
     }
 
     public class MMORoom : SFSRoom
@@ -141,8 +128,6 @@ namespace Sfs2X.Entities
         public Vec3D AOIEntryPoint { get; set; }
         public IMMOItemVariable GetVariable(string name) => Vars.Get(name);
         public bool ContainsVariable(string name) => Vars.ContainsKey(name);
-        public List<IMMOItemVariable> GetVariables() => new List<IMMOItemVariable>(Vars.Values);
-        public override string ToString() => "[MMOItem: " + Id + "]";
     }
 }
 
@@ -150,17 +135,13 @@ namespace Sfs2X.Entities.Managers
 {
     public interface IUserManager
     {
-        int UserCount { get; }
         User GetUserById(int id);
-        User GetUserByName(string name);
         List<User> GetUserList();
     }
 
     public interface IRoomManager
     {
-        Room GetRoomById(int id);
         Room GetRoomByName(string name);
-        List<Room> GetRoomList();
         List<Room> GetRoomListFromGroup(string groupId);
     }
 
@@ -168,9 +149,7 @@ namespace Sfs2X.Entities.Managers
     {
         internal readonly List<User> Users = new List<User>();
 
-        public int UserCount => Users.Count;
         public User GetUserById(int id) => Users.Find(u => u.Id == id);
-        public User GetUserByName(string name) => Users.Find(u => u.Name == name);
         public List<User> GetUserList() => new List<User>(Users);
     }
 
@@ -180,7 +159,6 @@ namespace Sfs2X.Entities.Managers
 
         public Room GetRoomById(int id) => Rooms.Find(r => r.Id == id);
         public Room GetRoomByName(string name) => Rooms.Find(r => r.Name == name);
-        public List<Room> GetRoomList() => new List<Room>(Rooms);
         public List<Room> GetRoomListFromGroup(string groupId) => Rooms.FindAll(r => r.GroupId == groupId);
     }
 }
@@ -189,9 +167,6 @@ namespace Sfs2X.Entities.Invitation
 {
     public enum InvitationReply
     {
-        ACCEPT,
-        REFUSE,
-        EXPIRED
     }
 }
 
@@ -199,9 +174,5 @@ namespace Sfs2X.Logging
 {
     public enum LogLevel
     {
-        DEBUG = 100,
-        INFO = 200,
-        WARN = 300,
-        ERROR = 400
     }
 }

@@ -12,13 +12,12 @@ namespace Sfs2X.Requests
 
     public class LoginRequest : BaseRequest
     {
-        internal readonly string UserName, Password, ZoneName;
+        internal readonly string UserName, ZoneName;
         internal readonly ISFSObject Params;
 
         public LoginRequest(string userName, string password = "", string zoneName = null, ISFSObject parameters = null)
         {
             UserName = userName;
-            Password = password;
             ZoneName = zoneName;
             Params = parameters;
         }
@@ -46,12 +45,7 @@ namespace Sfs2X.Requests
     {
         public RoomExtension(string id, string className)
         {
-            Id = id;
-            ClassName = className;
         }
-
-        public string Id { get; }
-        public string ClassName { get; }
     }
 
     public class RoomSettings

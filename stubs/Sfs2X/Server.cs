@@ -31,7 +31,6 @@ namespace Sfs2X.Server
         public Room Room { get; }
 
         public void Respond(ISFSObject parameters) => Server.SendExtensionResponse(Command, parameters, Sender);
-        public void Respond(string cmd, ISFSObject parameters) => Server.SendExtensionResponse(cmd, parameters, Sender);
     }
 
     // A connected client and, once logged in, its user; the entities it holds are the client's own copies.
@@ -125,8 +124,6 @@ namespace Sfs2X.Server
 
         public SFSServer(string host, int port, params string[] zones)
         {
-            Host = host;
-            Port = port;
             this.zones = new HashSet<string>(zones);
             key = Key(host, port);
             lock (Running)
@@ -140,11 +137,8 @@ namespace Sfs2X.Server
             IsRunning = true;
         }
 
-        public string Host { get; }
-        public int Port { get; }
         public bool IsRunning { get; private set; }
         public IList<User> Users => sessions.Where(s => s.User != null).Select(s => (User)s.User).ToList();
-        public IList<Room> Rooms => rooms.ToList<Room>();
 
         public static void StopAll()
         {
@@ -183,7 +177,6 @@ namespace Sfs2X.Server
             return NewRoom(zone, settings, out string error) ?? throw new InvalidOperationException(error);
         }
 
-        public void SetRoomVariables(Room room, params RoomVariable[] vars) => SetRoomVars(Own(room), vars);
         public void SetUserVariables(User user, params UserVariable[] vars) => SetUserVars(Of(user), vars);
 
         public void SetUserPosition(User user, Vec3D pos)
@@ -244,8 +237,8 @@ namespace Sfs2X.Server
             }
         }
 
-        internal static UserVariable Copy(UserVariable v) => new SFSUserVariable(v.Name, v.Value) { IsPrivate = v.IsPrivate };
-        internal static RoomVariable Copy(RoomVariable v) => new SFSRoomVariable(v.Name, v.Value) { IsPrivate = v.IsPrivate, IsPersistent = v.IsPersistent };
+        internal static UserVariable Copy(UserVariable v) => new SFSUserVariable(v.Name, v.Value);
+        internal static RoomVariable Copy(RoomVariable v) => new SFSRoomVariable(v.Name, v.Value);
         internal static IMMOItemVariable Copy(IMMOItemVariable v) => new MMOItemVariable(v.Name, v.Value);
 
         internal void Accept(SmartFox client) => sessions.Add(new Session(client));

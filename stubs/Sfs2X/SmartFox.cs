@@ -84,19 +84,6 @@ namespace Sfs2X
             list.Add(listener);
         }
 
-        public void RemoveEventListener(string eventType, EventListenerDelegate listener)
-        {
-            if (listeners.TryGetValue(eventType, out List<EventListenerDelegate> list))
-            {
-                list.Remove(listener);
-            }
-        }
-
-        public void RemoveAllEventListeners()
-        {
-            listeners.Clear();
-        }
-
         // Hands out the events queued before this call, in order, to the listeners of their type.
         public void ProcessEvents()
         {

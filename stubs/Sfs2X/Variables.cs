@@ -33,13 +33,10 @@ namespace Sfs2X.Entities.Variables
 
     public interface UserVariable : Variable
     {
-        bool IsPrivate { get; set; }
     }
 
     public interface RoomVariable : Variable
     {
-        bool IsPrivate { get; set; }
-        bool IsPersistent { get; set; }
     }
 
     public interface IMMOItemVariable : Variable
@@ -76,7 +73,6 @@ namespace Sfs2X.Entities.Variables
         public string GetStringValue() => (string)Value;
         public ISFSObject GetSFSObjectValue() => (ISFSObject)Value;
         public ISFSArray GetSFSArrayValue() => (ISFSArray)Value;
-        public override string ToString() => "[Var: " + Name + ", type: " + Type + ", value: " + Value + "]";
     }
 
     public class SFSUserVariable : BaseVariable, UserVariable
@@ -84,8 +80,6 @@ namespace Sfs2X.Entities.Variables
         public SFSUserVariable(string name, object value) : base(name, value)
         {
         }
-
-        public bool IsPrivate { get; set; }
     }
 
     public class SFSRoomVariable : BaseVariable, RoomVariable
@@ -93,9 +87,6 @@ namespace Sfs2X.Entities.Variables
         public SFSRoomVariable(string name, object value) : base(name, value)
         {
         }
-
-        public bool IsPrivate { get; set; }
-        public bool IsPersistent { get; set; }
     }
 
     public class MMOItemVariable : BaseVariable, IMMOItemVariable

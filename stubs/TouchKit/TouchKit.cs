@@ -35,11 +35,6 @@ public static class TouchKit
         recognizers.Remove(recognizer);
     }
 
-    public static void removeAllGestureRecognizers()
-    {
-        recognizers.Clear();
-    }
-
     // Forgets the recognizers and the fingers down (between tests).
     public static void Reset()
     {

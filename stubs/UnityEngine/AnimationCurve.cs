@@ -43,21 +43,6 @@ namespace UnityEngine
             }
         }
 
-        public int length => list.Count;
-
-        public Keyframe this[int index] => list[index];
-
-        public int AddKey(Keyframe key)
-        {
-            if (list.Exists(k => k.time == key.time)) return -1;
-            int i = list.FindIndex(k => k.time > key.time);
-            if (i < 0) i = list.Count;
-            list.Insert(i, key);
-            return i;
-        }
-
-        public int AddKey(float time, float value) => AddKey(new Keyframe(time, value));
-
         // Weight 0 gives the average of the slopes to both neighbours (Catmull-Rom for even
         // spacing); a weight in -1..1 leans toward the slope to the previous (+) or next (-) key.
         // An end key takes the slope to its single neighbour.

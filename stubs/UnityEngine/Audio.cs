@@ -3,14 +3,9 @@ namespace UnityEngine
 {
     public class AudioClip : Object
     {
-        public int samples { get; private set; }
-        public int channels { get; private set; }
-        public int frequency { get; private set; }
-        public float length => frequency > 0 ? (float)samples / frequency : 0f;
-
         public static AudioClip Create(string name, int lengthSamples, int channels, int frequency, bool stream)
         {
-            return new AudioClip { name = name, samples = lengthSamples, channels = channels, frequency = frequency };
+            return new AudioClip { name = name };
         }
     }
 
@@ -24,7 +19,6 @@ namespace UnityEngine
         // The host reads what the last one-shot played and how loud.
         public AudioClip LastOneShot { get; private set; }
         public float LastOneShotVolume { get; private set; }
-        public int OneShotCount { get; private set; }
 
         public void Play()
         {
@@ -40,7 +34,6 @@ namespace UnityEngine
         {
             LastOneShot = clip;
             LastOneShotVolume = volumeScale;
-            OneShotCount++;
         }
     }
 }

@@ -17,15 +17,9 @@ namespace UnityEngine
             set { gameObject.tag = value; }
         }
 
-        public bool CompareTag(string tag) => gameObject.tag == tag;
-        public Component GetComponent(Type type) => gameObject.GetComponent(type);
         public T GetComponent<T>() => gameObject.GetComponent<T>();
-        public T[] GetComponents<T>() => gameObject.GetComponents<T>();
         public T GetComponentInChildren<T>(bool includeInactive = false) => gameObject.GetComponentInChildren<T>(includeInactive);
         public T[] GetComponentsInChildren<T>(bool includeInactive = false) => gameObject.GetComponentsInChildren<T>(includeInactive);
-        public void SendMessage(string methodName) => gameObject.SendMessage(methodName);
-        public void SendMessage(string methodName, object value) => gameObject.SendMessage(methodName, value);
-        public void SendMessage(string methodName, object value, SendMessageOptions options) => gameObject.SendMessage(methodName, value, options);
     }
 
     public class Behaviour : Component
@@ -52,13 +46,7 @@ namespace UnityEngine
         // Runs the routine at once up to its first yield; it stops when the object is deactivated or destroyed.
         public Coroutine StartCoroutine(IEnumerator routine) => Engine.StartCoroutine(this, routine);
 
-        public void StopAllCoroutines() => Engine.StopCoroutines(co => co.owner == this);
-
         public void Invoke(string methodName, float time) => Engine.invokes.Add(new Engine.PendingInvoke(this, methodName, Engine.now + time));
-
-        public void CancelInvoke() => Engine.invokes.RemoveAll(i => i.Target == this);
-
-        public void CancelInvoke(string methodName) => Engine.invokes.RemoveAll(i => i.Target == this && i.Method == methodName);
     }
 
     public class ScriptableObject : Object

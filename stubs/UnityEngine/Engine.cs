@@ -210,9 +210,9 @@ namespace UnityEngine
             Deliver(b, "OnTriggerStay2D", a.GetComponent<Collider2D>());
         }
 
+        // OnBecameVisible / OnBecameInvisible to its scripts, as the camera's view changes.
         public static void SetVisible(GameObject go, bool visible)
         {
-            foreach (Renderer r in go.GetComponents<Renderer>()) r.isVisible = visible;
             Deliver(go, visible ? "OnBecameVisible" : "OnBecameInvisible", null);
         }
 

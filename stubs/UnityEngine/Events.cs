@@ -12,7 +12,6 @@ namespace UnityEngine.Events
     public enum UnityEventCallState
     {
         Off = 0,
-        EditorAndRuntime = 1,
         RuntimeOnly = 2,
     }
 
@@ -87,8 +86,6 @@ namespace UnityEngine.Events
         public void AddPersistentListener(Object target, string methodName, object argument)
             => calls.Add(new PersistentCall { target = target, method = methodName, hasArgument = true, argument = argument });
 
-        public void RemoveAllListeners() => listeners.Clear();
-
         // Persistent calls run first, then a copy of the runtime listeners, so handlers may remove themselves.
         protected Delegate[] InvokePersistent(params object[] args)
         {
@@ -129,7 +126,6 @@ namespace UnityEngine.Events
     public abstract class UnityEvent<T0, T1> : UnityEventBase
     {
         public void AddListener(UnityAction<T0, T1> call) => Add(call);
-        public void RemoveListener(UnityAction<T0, T1> call) => Remove(call);
 
         public void Invoke(T0 arg0, T1 arg1)
         {

@@ -14,10 +14,6 @@ namespace UnityEngine
         public string tag = "Untagged";
         public int layer;
 
-        public GameObject() : this("New Game Object")
-        {
-        }
-
         public GameObject(string name)
         {
             this.name = name;
@@ -47,8 +43,6 @@ namespace UnityEngine
             active = value;
             Refresh();
         }
-
-        public bool CompareTag(string tag) => this.tag == tag;
 
         public static GameObject Find(string name) => Engine.objects.FirstOrDefault(go => go.live && go.name == name);
 
@@ -81,7 +75,6 @@ namespace UnityEngine
 
         public Component GetComponent(Type type) => components.FirstOrDefault(type.IsInstanceOfType);
         public T GetComponent<T>() => (T)(object)GetComponent(typeof(T));
-        public T[] GetComponents<T>() => components.OfType<T>().ToArray();
 
         public T GetComponentInChildren<T>(bool includeInactive = false)
         {
@@ -103,10 +96,6 @@ namespace UnityEngine
             found.AddRange(go.components.OfType<T>());
             foreach (Transform child in go.transform.children) Collect(child.gameObject, includeInactive, found);
         }
-
-        public void SendMessage(string methodName) => SendMessage(methodName, null, SendMessageOptions.RequireReceiver);
-
-        public void SendMessage(string methodName, object value) => SendMessage(methodName, value, SendMessageOptions.RequireReceiver);
 
         // Calls the method, private ones too, on every script of this object that has it.
         public void SendMessage(string methodName, object value, SendMessageOptions options)

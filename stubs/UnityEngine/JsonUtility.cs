@@ -10,13 +10,6 @@ namespace UnityEngine
 {
     public static class JsonUtility
     {
-        public static T FromJson<T>(string json)
-        {
-            object target = Serialization.New(typeof(T));
-            FromJsonOverwrite(json, target);
-            return (T)target;
-        }
-
         // Public and [SerializeField] fields, nested objects, lists and arrays; unknown keys are ignored.
         // A boxed struct is filled in place.
         public static void FromJsonOverwrite(string json, object objectToOverwrite)

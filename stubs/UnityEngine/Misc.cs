@@ -32,9 +32,6 @@ namespace UnityEngine
     public static class Debug
     {
         public static void Log(object message) => Console.Out.WriteLine("[Debug] " + message);
-        public static void LogWarning(object message) => Log(message);
-        public static void LogError(object message) => Log(message);
-        public static void LogFormat(string format, params object[] args) => Log(string.Format(format, args));
     }
 
     public struct LayerMask
@@ -43,8 +40,6 @@ namespace UnityEngine
         {
             "Default", "TransparentFX", "Ignore Raycast", null, "Water", "UI", null, null,
         };
-
-        public int value;
 
         // Names the engine does not know get their own layer from 8 up, kept for the process.
         public static int NameToLayer(string name)
@@ -58,14 +53,6 @@ namespace UnityEngine
                     i = names.Count - 1;
                 }
                 return i;
-            }
-        }
-
-        public static string LayerToName(int layer)
-        {
-            lock (names)
-            {
-                return layer >= 0 && layer < names.Count ? names[layer] ?? "" : "";
             }
         }
     }
@@ -107,19 +94,7 @@ namespace UnityEngine
             return v == null ? defaultValue : float.Parse(v, CultureInfo.InvariantCulture);
         }
 
-        public static int GetInt(string key, int defaultValue = 0)
-        {
-            string v = Get(key, "i:");
-            return v == null ? defaultValue : int.Parse(v, CultureInfo.InvariantCulture);
-        }
-
-        public static string GetString(string key, string defaultValue = "") => Get(key, "s:") ?? defaultValue;
         public static void SetFloat(string key, float value) => Values[key] = "f:" + value.ToString("R", CultureInfo.InvariantCulture);
-        public static void SetInt(string key, int value) => Values[key] = "i:" + value.ToString(CultureInfo.InvariantCulture);
-        public static void SetString(string key, string value) => Values[key] = "s:" + value;
-        public static bool HasKey(string key) => Values.ContainsKey(key);
-        public static void DeleteKey(string key) => Values.Remove(key);
-        public static void DeleteAll() => Values.Clear();
 
         public static void Save()
         {
@@ -139,37 +114,27 @@ namespace UnityEngine
         DontRequireReceiver,
     }
 
-    public enum Space
-    {
-        World,
-        Self,
-    }
-
     [AttributeUsage(AttributeTargets.Field)]
     public sealed class SerializeField : Attribute
-    {
-    }
-
-    [AttributeUsage(AttributeTargets.Field)]
-    public sealed class HideInInspector : Attribute
     {
     }
 
     [AttributeUsage(AttributeTargets.Class, AllowMultiple = true, Inherited = true)]
     public sealed class RequireComponent : Attribute
     {
-        public Type[] Types { get; }
+        public RequireComponent(Type type)
+        {
+        }
 
-        public RequireComponent(Type type) => Types = new[] { type };
-        public RequireComponent(Type type, Type type2) => Types = new[] { type, type2 };
-        public RequireComponent(Type type, Type type2, Type type3) => Types = new[] { type, type2, type3 };
+        public RequireComponent(Type type, Type type2)
+        {
+        }
     }
 
     [AttributeUsage(AttributeTargets.Class)]
     public sealed class CreateAssetMenuAttribute : Attribute
     {
         public string fileName { get; set; }
-        public string menuName { get; set; }
         public int order { get; set; }
     }
 
@@ -181,37 +146,24 @@ namespace UnityEngine
     [AttributeUsage(AttributeTargets.Method, AllowMultiple = true)]
     public sealed class ContextMenu : Attribute
     {
-        public string menuItem { get; }
-
-        public ContextMenu(string itemName) => menuItem = itemName;
+        public ContextMenu(string itemName)
+        {
+        }
     }
 
     [AttributeUsage(AttributeTargets.Field)]
     public sealed class RangeAttribute : Attribute
     {
-        public readonly float min;
-        public readonly float max;
-
         public RangeAttribute(float min, float max)
         {
-            this.min = min;
-            this.max = max;
         }
-    }
-
-    [AttributeUsage(AttributeTargets.Field)]
-    public sealed class TooltipAttribute : Attribute
-    {
-        public readonly string tooltip;
-
-        public TooltipAttribute(string tooltip) => this.tooltip = tooltip;
     }
 
     [AttributeUsage(AttributeTargets.Class)]
     public sealed class DefaultExecutionOrder : Attribute
     {
-        public int order { get; }
-
-        public DefaultExecutionOrder(int order) => this.order = order;
+        public DefaultExecutionOrder(int order)
+        {
+        }
     }
 }

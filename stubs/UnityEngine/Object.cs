@@ -28,19 +28,11 @@ namespace UnityEngine
 
         public static bool operator !=(Object x, Object y) => !(x == y);
 
-        public static implicit operator bool(Object o) => !(o is null) && !o.destroyed;
-
         public override bool Equals(object other) => ReferenceEquals(this, other) || (other is null && destroyed);
 
         public override int GetHashCode() => base.GetHashCode();
 
         public override string ToString() => name + " (" + GetType().FullName + ")";
-
-        public static T Instantiate<T>(T original) where T : Object
-            => (T)Serialization.Instantiate(original, null, false, null, null);
-
-        public static T Instantiate<T>(T original, Transform parent) where T : Object
-            => Instantiate(original, parent, false);
 
         public static T Instantiate<T>(T original, Transform parent, bool worldPositionStays) where T : Object
             => (T)Serialization.Instantiate(original, parent, worldPositionStays, null, null);
@@ -68,12 +60,6 @@ namespace UnityEngine
         {
             T[] all = FindObjectsOfType<T>();
             return all.Length > 0 ? all[0] : null;
-        }
-
-        public static Object FindObjectOfType(Type type)
-        {
-            List<Object> all = Find(type);
-            return all.Count > 0 ? all[0] : null;
         }
 
         // Objects and components on active scene objects; prefabs are not in the scene.

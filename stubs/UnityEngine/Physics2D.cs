@@ -9,9 +9,7 @@ namespace UnityEngine
         None = 0,
         FreezePositionX = 1,
         FreezePositionY = 2,
-        FreezePosition = 3,
         FreezeRotation = 4,
-        FreezeAll = 7,
     }
 
     public enum ForceMode2D

@@ -17,11 +17,7 @@ namespace UnityEngine
 
     public class Sprite : Object
     {
-        public Texture2D texture { get; private set; }
         public Rect rect { get; private set; }
-        public float pixelsPerUnit { get; private set; }
-        // In pixels from the rect's lower left corner, as the engine reports it.
-        public Vector2 pivot { get; private set; }
         public Bounds bounds { get; private set; }
         public Vector2[] vertices { get; private set; }
 
@@ -31,10 +27,7 @@ namespace UnityEngine
             Vector2 lo = new Vector2(-pivot.x * w, -pivot.y * h), hi = lo + new Vector2(w, h);
             return new Sprite
             {
-                texture = texture,
                 rect = rect,
-                pixelsPerUnit = pixelsPerUnit,
-                pivot = Vector2.Scale(pivot, rect.size),
                 bounds = new Bounds((lo + hi) / 2f, new Vector3(w, h, 0f)),
                 vertices = new[] { lo, new Vector2(lo.x, hi.y), hi, new Vector2(hi.x, lo.y) },
             };
@@ -43,10 +36,7 @@ namespace UnityEngine
 
     public class Renderer : Component
     {
-        public bool enabled { get; set; } = true;
         public int sortingOrder { get; set; }
-        // Set by the engine driver when the host reports visibility.
-        public bool isVisible { get; internal set; }
         public virtual Bounds bounds => new Bounds(transform.position, Vector3.zero);
     }
 
@@ -129,16 +119,6 @@ namespace UnityEngine
             }
         }
 
-        public void Play()
-        {
-            isPlaying = true;
-        }
-
-        public void Stop()
-        {
-            isPlaying = false;
-        }
-
         public struct MinMaxCurve
         {
             public float constant;
@@ -147,8 +127,6 @@ namespace UnityEngine
             {
                 this.constant = constant;
             }
-
-            public static implicit operator MinMaxCurve(float constant) => new MinMaxCurve(constant);
         }
 
         public struct MainModule
@@ -217,12 +195,5 @@ namespace UnityEngine
         public RuntimeAnimatorController runtimeAnimatorController { get; set; }
 
         public void SetFloat(string name, float value) => parameters[name] = value;
-        public float GetFloat(string name) => parameters.TryGetValue(name, out object v) ? (float)v : 0f;
-        public void SetBool(string name, bool value) => parameters[name] = value;
-        public bool GetBool(string name) => parameters.TryGetValue(name, out object v) && (bool)v;
-        public void SetInteger(string name, int value) => parameters[name] = value;
-        public int GetInteger(string name) => parameters.TryGetValue(name, out object v) ? (int)v : 0;
-        public void SetTrigger(string name) => parameters[name] = true;
-        public void ResetTrigger(string name) => parameters[name] = false;
     }
 }

@@ -6,8 +6,6 @@ namespace UnityEngine
     public class CanvasGroup : Component
     {
         public float alpha { get; set; } = 1f;
-        public bool interactable { get; set; } = true;
-        public bool blocksRaycasts { get; set; } = true;
     }
 }
 
@@ -16,7 +14,6 @@ namespace UnityEngine.UI
     public class Text : Behaviour
     {
         public string text { get; set; } = "";
-        public Color color { get; set; } = Color.black;
     }
 
     public class Slider : Behaviour
@@ -49,8 +46,6 @@ namespace UnityEngine.UI
             get { return m_Value; }
             set { Set(value, true); }
         }
-
-        public void SetValueWithoutNotify(float input) => Set(input, false);
 
         private void Set(float input, bool notify)
         {
