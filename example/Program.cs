@@ -27,7 +27,7 @@ public static class Program
         Engine.RegisterScene("Loading", () => Console.WriteLine("Loading scene"));
         Engine.RegisterScene("Battle", () => battle = Scenes.BuildBattle());
 
-        var lobby = Scenes.BuildLobby(Scenes.Submarine());
+        var lobby = Scenes.BuildLobby(Scenes.Submarine(), Scenes.Battlefield());
         lobby.Connection.Success.AddListener(() => Console.WriteLine("Connected"));
         lobby.Connection.Failure.AddListener(reason => Console.WriteLine("Not connected: " + reason));
         lobby.Login.Success.AddListener(evt => Console.WriteLine("Logged in as " + ((User)evt.Params["user"]).Name));
@@ -40,7 +40,8 @@ public static class Program
 
         var player = battle.Player;
         Console.WriteLine("Battle on: " + player.Character.Name + " for user " + player.Id + ", health "
-                          + player.GetComponent<CharacterHealth>().CurHealth + ", at " + player.transform.position);
+                          + player.GetComponent<CharacterHealth>().CurHealth + ", at " + player.transform.position
+                          + ", fluid colour " + battle.Fluid.GetComponent<SpriteRenderer>().color);
 
         // Another player is a second client in the same process.
         var other = new SmartFox();

@@ -30,6 +30,7 @@ public static class Scenes
         public GameManager Rooms;
         public JoinRoomRequestTrigger Join;
         public CharacterExtractor Character;
+        public BattlefieldExtractor Battlefield;
         public KeyList Keys;
     }
 
@@ -133,6 +134,18 @@ public static class Scenes
         return data;
     }
 
+    public static BattlefieldData Battlefield()
+    {
+        var data = new BattlefieldData();
+        data.Name = "Reef";
+        data.FluidRed = 0.1f;
+        data.FluidGreen = 0.2f;
+        data.FluidBlue = 0.6f;
+        data.FluidAlpha = 0.7f;
+        data.ObstacleType = "rock";
+        return data;
+    }
+
     /// <summary>
     /// A battle room as the server's zone holds it: an MMO game room of group "battle" whose "t"
     /// is the obstacles' full cooldown.
@@ -179,19 +192,23 @@ public static class Scenes
 
     /// <summary>
     /// The first scene: the permanent game object with the connection, login, room choice, join
-    /// and scene transition, wired to go from one to the next, and the chosen character.
+    /// and scene transition, wired to go from one to the next, and the chosen character and
+    /// battlefield.
     /// </summary>
-    public static Lobby BuildLobby(CharacterData chosen)
+    public static Lobby BuildLobby(CharacterData chosen, BattlefieldData field)
     {
         var lobby = new Lobby();
         lobby.Game = Make("Game", null, typeof(Permanent), typeof(SmartfoxManager), typeof(TransitionManager),
-                          typeof(TransitionTrigger), typeof(CharacterExtractor), typeof(ConnectionTrigger),
+                          typeof(TransitionTrigger), typeof(CharacterExtractor), typeof(BattlefieldExtractor),
+                          typeof(ConnectionTrigger),
                           typeof(LoginRequestTrigger), typeof(GameManager), typeof(JoinRoomRequestTrigger),
                           typeof(ExtensionRequestTrigger), typeof(KeyList));
         lobby.Manager = lobby.Game.GetComponent<SmartfoxManager>();
         lobby.Manager.sfsConfig = Config();
         lobby.Character = lobby.Game.GetComponent<CharacterExtractor>();
         lobby.Character.Data = chosen;
+        lobby.Battlefield = lobby.Game.GetComponent<BattlefieldExtractor>();
+        lobby.Battlefield.Data = field;
         lobby.Connection = lobby.Game.GetComponent<ConnectionTrigger>();
         lobby.Login = lobby.Game.GetComponent<LoginRequestTrigger>();
         lobby.Login.Zone = Zone;
@@ -228,7 +245,8 @@ public static class Scenes
     /// <summary>
     /// The battle scene: camera, touch input, the player with its power panel and bullet, the
     /// battle manager with its pools of opponents, their bullets and damage numbers, the
-    /// indicators, the fluid, and the proximity listener that feeds them.
+    /// indicators, the fluid coloured by the battlefield, and the proximity listener that feeds
+    /// them.
     /// </summary>
     public static Battle BuildBattle()
     {
@@ -286,7 +304,9 @@ public static class Scenes
         battle.Proximity.OnItemsAdded.AddPersistentListener(battle.Manager, "SpawnEnemyBullets");
 
         battle.Fluid = Make("Fluid", null, typeof(SpriteRenderer), typeof(BuoyancyEffector2D), typeof(BoxCollider2D),
-                            typeof(FluidController));
+                            typeof(FluidController), typeof(BattlefieldInterface));
+        battle.Fluid.GetComponent<BattlefieldInterface>().OnFluidColorChange
+            .AddPersistentListener(battle.Fluid.GetComponent<FluidController>(), "SetColor");
         battle.Fluid.layer = LayerMask.NameToLayer("Fluid");
         battle.Fluid.GetComponent<BuoyancyEffector2D>().linearDrag = 2;
         battle.Fluid.transform.localScale = new Vector3(100, 60, 1);

@@ -14,21 +14,26 @@ public class BattleManager : Singleton<BattleManager>
     public EnemyBulletPool EnemyBulletPool;
     public DamageTextPool DamageTextPool;
 
+    private readonly HashSet<Enemy> enemiesWithIndicators = new HashSet<Enemy>();
+
     /// <summary>
-    /// The character is the one chosen before the battle, kept by the CharacterExtractor that came
-    /// along from the selection scene.
+    /// The character and the battlefield are the ones chosen before the battle, kept by the
+    /// extractors that came along from the selection scene.
     /// </summary>
     void Start()
     {
         Player.Id = SmartfoxManager.Instance.Myself.Id;
         Player.Character = FindObjectOfType<CharacterExtractor>().Data;
+        FindObjectOfType<BattlefieldInterface>().Data = FindObjectOfType<BattlefieldExtractor>().Data;
         Player.GetComponent<CharacterHealth>().DamageTextPool = DamageTextPool;
         Camera.main.GetComponent<CameraFollow>().Player = Player.transform;
     }
 
     /// <summary>
     /// One enemy for each opponent user, set from the user's variables and placed where the user
-    /// entered the area of interest. Users who already have an enemy are skipped.
+    /// entered the area of interest. Users who already have an enemy are skipped. Each enemy object,
+    /// the first time the pool hands it out, shows its indicator when it leaves the view and hides
+    /// it when it comes back.
     /// </summary>
     public void SpawnEnemies(List<User> users)
     {
@@ -40,6 +45,11 @@ public class BattleManager : Singleton<BattleManager>
             }
 
             Enemy enemy = EnemyPool.GetObject(false);
+            if (enemiesWithIndicators.Add(enemy))
+            {
+                enemy.OnBecameInvisibleEvent.AddListener((id, position) => Player.IndicatorPool.ShowIndicator(id));
+                enemy.OnBecameVisibleEvent.AddListener(Player.IndicatorPool.HideIndicator);
+            }
             enemy.Id = user.Id;
             enemy.Hp = user.GetVariable("hp").GetIntValue();
             var character = new CharacterData();

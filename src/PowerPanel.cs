@@ -51,6 +51,15 @@ public class PowerPanel : MonoBehaviour
         circle.Init(90f - depth, range / 2.0f, depth * 2f);
 
         maxCrosshairPosition = new Vector2(range / 2, 0);
+
+        // The character's range points become draggable points on the aim line.
+        if (points != null)
+        {
+            foreach (var point in points)
+            {
+                curvedLineRenderer.AddPoint(point, range);
+            }
+        }
     }
 
     public void Rotate(float Angle)

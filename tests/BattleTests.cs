@@ -140,6 +140,7 @@ public class BattleTests : GameTest
             Engine.Frame();
         }
         Assert.Equal(((MMORoom)SmartfoxManager.Instance.LastJoinedRoom).GetMMOItems()[0].Id, explosion.Value);
+        Assert.Equal((new Vector2(3, 3), 1.5f), (explosion.GetComponent<D2dExplosion>().StampSize, explosion.GetComponent<CircleCollider2D>().radius));
         Assert.True(explosion.transform.position.x < -10);
         Engine.Run(0.9f);
         Assert.Equal(explosion.transform.position.x, b.Camera.transform.position.x, 0);
@@ -161,12 +162,10 @@ public class BattleTests : GameTest
         Assert.Equal("yellow", enemy.Character.Key);
         Assert.Equal(new Vector3(6, 2, 0), enemy.transform.position);
         Assert.Equal(100, enemy.GetComponent<CharacterHealth>().CurHealth);
-        var seen = new List<int>();
-        enemy.OnBecameVisibleEvent.AddListener(seen.Add);
-        enemy.OnBecameInvisibleEvent.AddListener((id, at) => seen.Add(-id));
         Engine.SetVisible(enemy.gameObject, false);
+        Assert.Equal(0.8f, indicator.Pointer.color.a);
         Engine.SetVisible(enemy.gameObject, true);
-        Assert.Equal(new[] { -enemy.Id, enemy.Id }, seen);
+        Assert.Equal(0f, indicator.Pointer.color.a);
         Server.SetUserVariables(Server.GetUser("Bob"), new SFSUserVariable("p", P(9, 4)));
         Engine.Run(2);
         Assert.Equal(9, enemy.transform.position.x, 1);

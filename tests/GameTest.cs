@@ -78,6 +78,7 @@ public abstract class GameTest : IDisposable
         var manager = LoggedIn();
         var chosen = Add<CharacterExtractor>("Chosen");
         chosen.Data = Scenes.Submarine();
+        Add<BattlefieldExtractor>("Field").Data = Scenes.Battlefield();
         manager.SendJoinRoomRequest("Reef");
         var ready = SFSObject.NewInstance();
         ready.PutUtfString("c", "yellow");

@@ -76,7 +76,7 @@ public class SceneTests : GameTest
         }
         var fields = Snapper(typeof(BattlefieldInterface), "Reef");
         fields.OnValueChange.AddPersistentListener(field, "SetGameObject");
-        fields.GetComponentInChildren<BattlefieldInterface>().Data = new BattlefieldData { Name = "Reef" };
+        fields.GetComponentInChildren<BattlefieldInterface>().Data = Battlefield();
         Engine.Frame();
         characters.Next();
         Engine.Run(0.3f);
@@ -88,6 +88,15 @@ public class SceneTests : GameTest
         Engine.Run(0.3f);
         Assert.Equal((0f, "yellow"), (content.anchoredPosition.x, keys.SelectedKey));
         Assert.Equal(new[] { true, false, true }, status);
+
+        Server.CreateRoom(Zone, BattleRoom("Reef"));
+        AddExtension(Server);
+        Battle battle = null;
+        Engine.RegisterScene("Loading", () => { });
+        Engine.RegisterScene("Battle", () => battle = BuildBattle());
+        BuildLobby(Submarine(), field.Data).Connection.Connect();
+        Engine.Run(3);
+        Assert.Equal(new Color(0.1f, 0.2f, 0.6f, 0.7f), battle.Fluid.GetComponent<SpriteRenderer>().color);
     }
 
     [Fact]
@@ -233,7 +242,9 @@ public class SceneTests : GameTest
         var camera = Make("Main Camera", null, typeof(Camera));
         camera.tag = "MainCamera";
         camera.AddComponent<UserInteractionManager>();
-        var line = New<CurvedLineRenderer>("Line", null);
+        var panel = New<PowerPanel>("Panel", null);
+        panel.circle = New<Circle>("Circle", panel.transform, typeof(LineRenderer));
+        var line = panel.curvedLineRenderer = New<CurvedLineRenderer>("Line", panel.transform);
         (line.Amplitude, line.Length) = (1, 4);
         line.PointPrefab = Engine.Prefab("Point").AddComponent<PointController>();
         for (int i = 0; i < 3; i++)
@@ -242,23 +253,24 @@ public class SceneTests : GameTest
             (point.transform.localPosition, point.Fixed) = (new Vector3(2 * i, 0, 0), i != 1);
             line.LinePoints.Add(point);
         }
-        Activate(camera, line.gameObject);
+        Activate(camera, panel.gameObject);
         Engine.Frame();
-        line.AddPoint(3, 4);
+        panel.Setup(8, 30, new[] { 2f, 6f });
+        Assert.Equal(new[] { 0f, 1, 2, 3, 4 }, line.LinePoints.Select(p => p.transform.localPosition.x));
         foreach (var x in new[] { 960, 1176 })
         {
             TouchKit.TouchBegan(0, new Vector2(x, 540));
             TouchKit.TouchMoved(0, new Vector2(x + 30, 550));
             TouchKit.TouchMoved(0, new Vector2(x + 30, 604));
-            Assert.Equal(x / 1000 * 0.5f, line.LinePoints[x / 1000].transform.position.y, 4);
+            Assert.Equal(x / 1000 * 0.5f, line.LinePoints[(x - 960) / 108].transform.position.y, 4);
             TouchKit.TouchMoved(0, new Vector2(x + 30, 1000));
             TouchKit.TouchEnded(0, new Vector2(x + 30, 1000));
         }
         Engine.Frame();
         var points = line.LinePoints.Select(p => p.transform.position).ToArray();
-        Assert.Equal(new[] { Vector3.zero, new Vector3(2, 1, 0), new Vector3(3, 0, 0), new Vector3(4, 0, 0) }, points);
-        Assert.True((line.GetComponent<LineRenderer>().GetPosition(10) - points[1]).magnitude < 1e-4);
-        Assert.Equal(points[1], LineSmoother.SmoothLine(points, 0.5f)[4]);
+        Assert.Equal(new[] { Vector3.zero, new Vector3(1, 0, 0), new Vector3(2, 1, 0), new Vector3(3, 0, 0), new Vector3(4, 0, 0) }, points);
+        Assert.True((line.GetComponent<LineRenderer>().GetPosition(20) - points[2]).magnitude < 1e-4);
+        Assert.Equal(points[2], LineSmoother.SmoothLine(points, 0.5f)[4]);
     }
 
     [Fact]

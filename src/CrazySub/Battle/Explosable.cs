@@ -19,7 +19,7 @@ namespace CrazySub.Battle
 
         public int BulletId { get; set; }
 
-        private float diameter;
+        private float diameter = 3f;
         public float Diameter
         {
             get
