@@ -30,7 +30,6 @@ public static class Scenes
         public GameManager Rooms;
         public JoinRoomRequestTrigger Join;
         public CharacterExtractor Character;
-        public BattlefieldExtractor Battlefield;
         public KeyList Keys;
     }
 
@@ -142,7 +141,6 @@ public static class Scenes
         data.FluidGreen = 0.2f;
         data.FluidBlue = 0.6f;
         data.FluidAlpha = 0.7f;
-        data.ObstacleType = "rock";
         return data;
     }
 
@@ -200,15 +198,13 @@ public static class Scenes
         var lobby = new Lobby();
         lobby.Game = Make("Game", null, typeof(Permanent), typeof(SmartfoxManager), typeof(TransitionManager),
                           typeof(TransitionTrigger), typeof(CharacterExtractor), typeof(BattlefieldExtractor),
-                          typeof(ConnectionTrigger),
-                          typeof(LoginRequestTrigger), typeof(GameManager), typeof(JoinRoomRequestTrigger),
-                          typeof(ExtensionRequestTrigger), typeof(KeyList));
+                          typeof(ConnectionTrigger), typeof(LoginRequestTrigger), typeof(GameManager),
+                          typeof(JoinRoomRequestTrigger), typeof(ExtensionRequestTrigger), typeof(KeyList));
         lobby.Manager = lobby.Game.GetComponent<SmartfoxManager>();
         lobby.Manager.sfsConfig = Config();
         lobby.Character = lobby.Game.GetComponent<CharacterExtractor>();
         lobby.Character.Data = chosen;
-        lobby.Battlefield = lobby.Game.GetComponent<BattlefieldExtractor>();
-        lobby.Battlefield.Data = field;
+        lobby.Game.GetComponent<BattlefieldExtractor>().Data = field;
         lobby.Connection = lobby.Game.GetComponent<ConnectionTrigger>();
         lobby.Login = lobby.Game.GetComponent<LoginRequestTrigger>();
         lobby.Login.Zone = Zone;
