@@ -25,7 +25,7 @@ public class FitToScreen : MonoBehaviour
         transform.localScale = new Vector3(width, height, 0);
         if (parent != null)
         {
-            transform.SetParent(parent, false);
+            transform.SetParent(parent, true);
         }
     }
 }

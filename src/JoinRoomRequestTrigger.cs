@@ -55,11 +55,14 @@ public class JoinRoomRequestTrigger : MonoBehaviour
         var room = (Sfs2X.Entities.Room)evt.Params["room"];
         OnRoomJoinEvent.Invoke(room);
 
-        // Each configured key is read from the joined room; a missing variable would make
-        // GetVariable's result unusable here.
+        // Each configured key is read from the joined room; a key the room lacks is skipped.
         foreach (var keyMethod in KeyMethods)
         {
             var variableValue = room.GetVariable(keyMethod.Key);
+            if (variableValue == null)
+            {
+                continue;
+            }
             // Only string, int, double and object variables are forwarded; other types are
             // ignored.
             switch (variableValue.Type)

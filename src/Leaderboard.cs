@@ -113,10 +113,12 @@ public class Leaderboard : MonoBehaviour
             if (i + 1 > playerScoreDatas.Count)
             {
                 PlayerScores[i].NameText.gameObject.SetActive(false);
+                PlayerScores[i].KillsText.gameObject.SetActive(false);
             }
             else
             {
                 PlayerScores[i].NameText.gameObject.SetActive(true);
+                PlayerScores[i].KillsText.gameObject.SetActive(true);
                 PlayerScores[i].NameText.text = playerScoreDatas[i].Name;
                 PlayerScores[i].KillsText.text = playerScoreDatas[i].Kills;
             }

@@ -13,7 +13,7 @@ public class LeaveRoomRequestTrigger : MonoBehaviour
 
     public void Send()
     {
-        // Completes on the first user-exit event after sending, then unsubscribes.
+        // Completes on the local user's exit event after sending, then unsubscribes.
         SmartfoxManager.Instance.OnUserExitRoom.AddListener(OnUserExitRoom);
         if (Room == null)
         {
@@ -27,6 +27,10 @@ public class LeaveRoomRequestTrigger : MonoBehaviour
 
     private void OnUserExitRoom(Sfs2X.Core.BaseEvent evt)
     {
+        if (!((User)evt.Params["user"]).IsItMe)
+        {
+            return;
+        }
         SmartfoxManager.Instance.OnUserExitRoom.RemoveListener(OnUserExitRoom);
         OnLeaveRoomEvent.Invoke();
     }

@@ -27,8 +27,9 @@ public class SetRoomVariablesRequestTrigger : MonoBehaviour
         {
             // Values the SmartFox variable types carry directly (primitives, strings, arrays of
             // either, SFSObject, SFSArray) are passed through unchanged; Unity vectors need
-            // repacking below.
-            bool isPrimitive = keyValue.Value.GetType().IsPrimitive ||
+            // repacking below. A null value is sent as a null variable.
+            bool isPrimitive = keyValue.Value == null ||
+                keyValue.Value.GetType().IsPrimitive ||
                 keyValue.Value is string ||
                 (keyValue.Value.GetType().IsArray && (keyValue.Value.GetType().GetElementType().IsPrimitive || keyValue.Value.GetType().GetElementType() == typeof(string))) ||
                 keyValue.Value is SFSObject ||

@@ -13,9 +13,13 @@ public class SfsExtensionRequestErrorTrigger : MonoBehaviour
 
     private void Start()
     {
-        // Subscribed in Start with no matching removal, so the listener stays on the manager after
-        // this object is gone.
+        // Subscribed in Start and removed in OnDestroy, so the manager drops it with this object.
         SmartfoxManager.Instance.OnExtensionResponseError.AddListener(this.OnExtensionResponseError);
+    }
+
+    private void OnDestroy()
+    {
+        SmartfoxManager.Instance.OnExtensionResponseError.RemoveListener(this.OnExtensionResponseError);
     }
 
     private void OnExtensionResponseError(BaseEvent evt)

@@ -81,9 +81,14 @@ public class NetworkTests : GameTest
     [Fact]
     public void ListsTheBattleRoomsAndPicksOneAtRandom()
     {
+        LoggedIn();
+        var rooms = Add<GameManager>();
+        var names = Record(rooms.OnGetRandomBattleRoomName);
+        rooms.GetRandomBattleRoom();
+        Assert.Empty(names);
         Server.CreateRoom(Scenes.Zone, Scenes.BattleRoom("Reef"));
         Server.CreateRoom(Scenes.Zone, new RoomSettings("Bar") { GroupId = "battle" });
-        LoggedIn();
+        Engine.Frame();
         var item = Engine.Prefab("Item");
         item.AddComponent<JoinRoomRequestTrigger>();
         new GameObject("Label", typeof(Text)).transform.SetParent(item.transform, false);
@@ -95,8 +100,6 @@ public class NetworkTests : GameTest
         var shown = content.Cast<Transform>().Single();
         Assert.Equal("Reef", shown.GetChild(0).GetComponent<Text>().text);
         Assert.Equal("Reef", shown.GetComponent<JoinRoomRequestTrigger>().RoomName);
-        var rooms = Add<GameManager>();
-        var names = Record(rooms.OnGetRandomBattleRoomName);
         Enumerable.Range(0, 30).ToList().ForEach(i => rooms.GetRandomBattleRoom());
         Assert.Equal(new[] { "Bar", "Reef" }, names.Distinct().OrderBy(n => n));
     }
@@ -118,6 +121,7 @@ public class NetworkTests : GameTest
         var join = Add<JoinRoomRequestTrigger>();
         join.RoomName = "Reef";
         join.KeyMethods.Add(Scenes.KeyMethod("b", battlefield, "SetData"));
+        join.KeyMethods.Add(Scenes.KeyMethod("none", tile, "SetCooldown"));
         join.KeyMethods.Add(Scenes.KeyMethod("cd", tile, "SetCooldown"));
         join.Send();
         Engine.Frame();
@@ -132,14 +136,14 @@ public class NetworkTests : GameTest
         var seen = new List<string>();
         Add<UserEnterRoomListener>().OnUserEnterRoomEvent.AddListener((u, r) => seen.Add("+" + u.Name + r.Name));
         Add<UserExitRoomListener>().OnUserExitRoomEvent.AddListener((u, r) => seen.Add("-" + u.Name + r.Name));
-        Other("Bob", "Bar").Send(new LeaveRoomRequest());
+        var bob = Other("Bob", "Bar");
         Engine.Frame();
         var leave = Add<LeaveRoomRequestTrigger>();
-        var done = Count(leave.OnLeaveRoomEvent);
+        leave.OnLeaveRoomEvent.AddListener(() => seen.Add("left"));
+        bob.Send(new LeaveRoomRequest());
         leave.Send();
         Engine.Frame();
-        Assert.Equal(new[] { "+BobBar", "-BobBar", "-AnnBar" }, seen);
-        Assert.Equal(1, done());
+        Assert.Equal(new[] { "+BobBar", "-BobBar", "-AnnBar", "left" }, seen);
         Assert.Equal(0, Server.GetRoom("Bar").UserCount);
     }
 
@@ -190,6 +194,7 @@ public class NetworkTests : GameTest
         coral.position = new Vector3(5, 6, 0);
         var set = Add<SetRoomVariablesRequestTrigger>();
         set.Variables.Add(Scenes.KeyValue("p", coral, "position"));
+        set.Variables.Add(Scenes.KeyValue("q", coral, "parent"));
         var indicator = Add<Indicator>();
         var listener = Add<RoomVarsUpdateListener>();
         listener.KeyMethodMap.Add(Scenes.KeyMethod("p", indicator, "set_Position"));
@@ -206,6 +211,7 @@ public class NetworkTests : GameTest
         player.position = new Vector3(7, 8, 0);
         var set = Add<SetUserVariablesRequestTrigger>();
         set.Variables.Add(Scenes.KeyValue("p", player, "position"));
+        set.Variables.Add(Scenes.KeyValue("q", player, "parent"));
         var indicator = Add<Indicator>();
         var listener = Add<UserVarsUpdateListener>();
         listener.JustMe = true;

@@ -128,8 +128,8 @@ public class SceneTests : GameTest
         fluid.SetCurrent(3, 45);
         bg.SetBackground("reef");
         bg.SetSize(new Vector2(100, 20));
-        fit.Run();
         camera.transform.position = new Vector3(27, 4, 0);
+        fit.Run();
         Engine.Frame();
         Assert.Equal(new Color(1, 0, 0.5f, 0.2f), fluid.sprite.color);
         Assert.Equal((3f, 45f), (fluid.effector.flowMagnitude, fluid.effector.flowAngle));
@@ -144,6 +144,7 @@ public class SceneTests : GameTest
             }
         }
         Assert.Equal(new Vector3(1920 / 108f, 10, 0), fit.transform.localScale);
+        Assert.Equal(camera.transform.position, fit.transform.position);
     }
 
     [Fact]

@@ -184,9 +184,9 @@ public class SmartfoxManager : Singleton<SmartfoxManager>
 
     public void Connect()
     {
+        // An earlier client is disconnected before Init builds the new one.
+        this.Disconnect();
         this.Init();
-        // Connect always calls Init first; calling it twice leaves the earlier client
-        // unreferenced.
         this.sfs.Connect(this.sfsConfig.ToConfigData());
     }
 
