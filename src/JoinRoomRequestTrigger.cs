@@ -76,7 +76,7 @@ public class JoinRoomRequestTrigger : MonoBehaviour
                 case Sfs2X.Entities.Variables.VariableType.DOUBLE:
                     keyMethod.Invoke(variableValue.GetDoubleValue());
                     break;
-                case Sfs2X.Entities.Variables.VariableType.SFSOBJECT:
+                case Sfs2X.Entities.Variables.VariableType.OBJECT:
                     keyMethod.Invoke(variableValue.GetSFSObjectValue());
                     break;
             }

@@ -68,10 +68,10 @@ public class RoomVarsUpdateListener : MonoBehaviour
                     case Sfs2X.Entities.Variables.VariableType.DOUBLE:
                         keyMethod.Invoke(variableValue.GetDoubleValue());
                         break;
-                    case Sfs2X.Entities.Variables.VariableType.SFSOBJECT:
+                    case Sfs2X.Entities.Variables.VariableType.OBJECT:
                         keyMethod.Invoke(variableValue.GetSFSObjectValue());
                         break;
-                    case Sfs2X.Entities.Variables.VariableType.SFSARRAY:
+                    case Sfs2X.Entities.Variables.VariableType.ARRAY:
                         keyMethod.Invoke(variableValue.GetSFSArrayValue());
                         break;
                 }

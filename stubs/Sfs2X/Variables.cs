@@ -12,9 +12,7 @@ namespace Sfs2X.Entities.Variables
         DOUBLE = 3,
         STRING = 4,
         OBJECT = 5,
-        ARRAY = 6,
-        SFSOBJECT = OBJECT,
-        SFSARRAY = ARRAY
+        ARRAY = 6
     }
 
     public interface Variable
