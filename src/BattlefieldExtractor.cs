@@ -4,5 +4,4 @@ using UnityEngine;
 /// Reads BattlefieldData from an object's BattlefieldInterface.
 /// </summary>
 public class BattlefieldExtractor : DataExtractor<BattlefieldInterface, BattlefieldData> {
-    public BattlefieldExtractor() { }
 }

@@ -6,8 +6,6 @@ public class BattlefieldInterface : DataInterface<BattlefieldData> {
     public StringUnityEvent OnNameChange;
     public ColorUnityEvent OnFluidColorChange;
     public SpriteUnityEvent OnObstacleTypeChange;
-    
-    public BattlefieldInterface() { }
 
     protected override void OnDataChange(BattlefieldData data) {
         this.OnNameChange.Invoke(data.Name);

@@ -4,5 +4,4 @@ using UnityEngine;
 /// Reads CharacterData from an object's CharacterInterface.
 /// </summary>
 public class CharacterExtractor : DataExtractor<CharacterInterface, CharacterData> {
-    public CharacterExtractor() { }
 }

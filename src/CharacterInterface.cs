@@ -7,8 +7,6 @@ public class CharacterInterface : DataInterface<CharacterData> {
     public StringUnityEvent OnDescriptionChange;
     public SpriteUnityEvent OnCharacterChange;
     public StringUnityEvent OnKeyChange;
-
-    public CharacterInterface() { }
     
     protected override void OnDataChange(CharacterData data) {
         this.OnNameChange.Invoke(data.Name);

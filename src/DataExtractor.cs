@@ -9,8 +9,6 @@ public abstract class DataExtractor<T, U> : MonoBehaviour where T : DataInterfac
         get; set;
     }
 
-    protected DataExtractor() { }
-
     public void SetGameObject(GameObject gameObject) {
         T dataInterface = gameObject.GetComponent<T>();
         this.Data = dataInterface.Data;

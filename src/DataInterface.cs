@@ -12,8 +12,6 @@ public abstract class DataInterface<T> : MonoBehaviour {
 
     protected abstract void OnDataChange(T data);
 
-    protected DataInterface() { }
-
     public void SetData(T data) {
         this.Data = data;
     }

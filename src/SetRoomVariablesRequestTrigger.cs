@@ -13,10 +13,6 @@ public class SetRoomVariablesRequestTrigger : MonoBehaviour
     public List<KeyValue> Variables;
 
 
-    public SetRoomVariablesRequestTrigger()
-    {
-    }
-
     public void SetRoomVariables()
     {
         List<RoomVariable> variables = new List<RoomVariable>();

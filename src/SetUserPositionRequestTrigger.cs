@@ -7,10 +7,6 @@ using Sfs2X.Entities.Data;
 
 public class SetUserPositionRequestTrigger : MonoBehaviour
 {
-    public SetUserPositionRequestTrigger()
-    {
-    }
-
     public void Send(Vector2 position)
     {
         // A Vector2 is sent with only x and y, leaving the third coordinate to the Vec3D

@@ -13,10 +13,6 @@ public class SetUserVariablesRequestTrigger : MonoBehaviour
     public List<KeyValue> Variables;
 
 
-    public SetUserVariablesRequestTrigger()
-    {
-    }
-
     public void SetUserVariables()
     {
         List<UserVariable> variables = new List<UserVariable>();

@@ -5,8 +5,6 @@ using UnityEngine;
 using UnityEngine.SceneManagement;
 
 public class TransitionManager : Singleton<TransitionManager> {
-    public TransitionManager() { }
-
     public void LoadScene(string scene) {
         this.StartCoroutine(LoadNewScene(scene));
     }
