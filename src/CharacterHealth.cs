@@ -50,14 +50,14 @@ public class CharacterHealth : MonoBehaviour {
 
             // The zero-health event fires once for each fall to zero; health rising again re-arms
             // it.
-            if (curHealth == 0 && OnZeroHealthFired == false)
+            if (curHealth == 0 && zeroHealthFired == false)
             {
-                OnZeroHealthFired = true;
+                zeroHealthFired = true;
                 OnZeroHealth.Invoke();
             }
             else if (curHealth != 0)
             {
-                OnZeroHealthFired = false;
+                zeroHealthFired = false;
             }
             
         }
@@ -79,11 +79,11 @@ public class CharacterHealth : MonoBehaviour {
     }
 
     Animator animator;
-    private bool OnZeroHealthFired;
+    private bool zeroHealthFired;
 
     private void Awake()
     {
-        OnZeroHealthFired = false;
+        zeroHealthFired = false;
         animator = GetComponent<Animator>();
     }
 }

@@ -42,12 +42,12 @@ public class CharacterPhysicContact : MonoBehaviour {
     private void OnCollisionEnter2D(Collision2D collision)
     {
         // Pushback used for obstacles; an enemy's push comes from its character's force instead.
-        float magnitute = 400;
+        float magnitude = 400;
         if (collision.gameObject.transform.tag == "Enemy")
         {
             // Recorded before the event fires so listeners can read which enemy hit.
             EnemyUserId = collision.transform.GetComponent<Enemy>().Id;
-            magnitute = collision.transform.GetComponent<Enemy>().Character.Force;
+            magnitude = collision.transform.GetComponent<Enemy>().Character.Force;
             OnHitByEnemy.Invoke();
         }
         else
@@ -59,7 +59,7 @@ public class CharacterPhysicContact : MonoBehaviour {
 
         reflected.Normalize();
 
-        body.AddForce(reflected * magnitute);
+        body.AddForce(reflected * magnitude);
 
         StartCoroutine(FlashSprite(0.6f, 1f, 0.25f, 2));
 

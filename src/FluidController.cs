@@ -34,10 +34,10 @@ public class FluidController : MonoBehaviour
         sprite.color = color;
     }
 
-    public void SetCurrent(float magnitute, float angle)
+    public void SetCurrent(float magnitude, float angle)
     {
         // Angle is in degrees, as the effector expects.
         effector.flowAngle = angle;
-        effector.flowMagnitude = magnitute;
+        effector.flowMagnitude = magnitude;
     }
 }

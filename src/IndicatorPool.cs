@@ -23,8 +23,8 @@ public class IndicatorPool : ObjectPool<Indicator>
                 indicator.Id = user.Id;
                 // The listener needs the user id so later user-variable updates move this
                 // indicator.
-                var crazySubObjectVariableHanler = indicator.GetComponent<UserVarsUpdateListener>();
-                crazySubObjectVariableHanler.UserId = user.Id;
+                var userVarsUpdateListener = indicator.GetComponent<UserVarsUpdateListener>();
+                userVarsUpdateListener.UserId = user.Id;
 
                 // Starts at the point where the user entered the area of interest until a variable
                 // update arrives.

@@ -52,11 +52,11 @@ public class KeyMethod
 
             SFSObject sfsObject = (SFSObject)value;
 
-            var methodInfo = method.GetParameters()[0].ParameterType;
-            object info = Activator.CreateInstance(methodInfo);
+            var parameterType = method.GetParameters()[0].ParameterType;
+            object argument = Activator.CreateInstance(parameterType);
 
-            JsonUtility.FromJsonOverwrite(sfsObject.ToJson(), info);
-            method.Invoke(methodComponent, new object[] { info });
+            JsonUtility.FromJsonOverwrite(sfsObject.ToJson(), argument);
+            method.Invoke(methodComponent, new object[] { argument });
         }
         else if (value is SFSArray)
         {
@@ -76,11 +76,11 @@ public class KeyMethod
                 {
                     SFSObject sfsObject = (SFSObject)sfsObjOrString;
 
-                    var methodInfo = method.GetParameters()[0].ParameterType.GetGenericArguments()[0];
-                    object info = Activator.CreateInstance(methodInfo);
+                    var elementType = method.GetParameters()[0].ParameterType.GetGenericArguments()[0];
+                    object element = Activator.CreateInstance(elementType);
 
-                    JsonUtility.FromJsonOverwrite(sfsObject.ToJson(), info);
-                    ilist.Add(info);
+                    JsonUtility.FromJsonOverwrite(sfsObject.ToJson(), element);
+                    ilist.Add(element);
                 }
                 else
                 {

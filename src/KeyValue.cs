@@ -43,13 +43,13 @@ public class KeyValue
             object target = chosenComponent;
             // Each path segment must name a property, e.g. "transform.position" reads
             // chosenComponent.transform.position.
-            string[] irregularFields = fieldNames.Split('.');
+            string[] fields = fieldNames.Split('.');
 
-            foreach (string field in irregularFields)
+            foreach (string field in fields)
             {
                 Type type = target.GetType();
-                PropertyInfo value = type.GetProperty(field);
-                target = value.GetValue(target, null);
+                PropertyInfo property = type.GetProperty(field);
+                target = property.GetValue(target, null);
             }
 
             return target;

@@ -62,9 +62,9 @@ public class PowerPanel : MonoBehaviour
         }
     }
 
-    public void Rotate(float Angle)
+    public void Rotate(float angle)
     {
-        targetRotation = Quaternion.AngleAxis(Angle, Vector3.forward);
+        targetRotation = Quaternion.AngleAxis(angle, Vector3.forward);
     }
 
     public void ResetToZero()

@@ -20,10 +20,10 @@ public class PowerUpPool : ObjectPool<PowerUp>
 
     public void RemovePowerUps(List<IMMOItem> items)
     {
-        var powerupIds = items.FindAll(item => item.GetVariable("t").GetStringValue() == "p");
-        foreach (var id in powerupIds)
+        var powerupItems = items.FindAll(item => item.GetVariable("t").GetStringValue() == "p");
+        foreach (var item in powerupItems)
         {
-            var powerup = GetActiveObject(id.Id);
+            var powerup = GetActiveObject(item.Id);
             if (powerup != null)
             {
                 Recycle(powerup);

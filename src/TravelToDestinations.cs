@@ -12,14 +12,14 @@ public class TravelToDestinations : MonoBehaviour
 
     public UnityEvent OnDestinationReached;
 
-    private ConstantForce2D constanceForce;
+    private ConstantForce2D constantForce2D;
     private Rigidbody2D rigidbody;
     private float drag;
     // Use this for initialization
     void Start()
     {
         rigidbody = transform.GetComponent<Rigidbody2D>();
-        constanceForce = transform.GetComponent<ConstantForce2D>();
+        constantForce2D = transform.GetComponent<ConstantForce2D>();
 
         StartCoroutine(Travel());
     }
@@ -31,7 +31,7 @@ public class TravelToDestinations : MonoBehaviour
         {
             yield return null;
         }
-        constanceForce.force = new Vector2(Force, 0);
+        constantForce2D.force = new Vector2(Force, 0);
         // Terminal speed under per-step drag is v = a*dt*(1/(drag*dt) - 1). For example, force 10,
         // mass 1, drag 2, dt 0.02 gives 0.2*(25-1) = 4.8.
         float maxVelocity = GetFinalVelocityFromAcceleration(Mathf.Abs(Force) / rigidbody.mass, drag);
@@ -51,7 +51,7 @@ public class TravelToDestinations : MonoBehaviour
             direction.Normalize();
             direction *= Mathf.Abs(Force);
 
-            constanceForce.force = direction;
+            constantForce2D.force = direction;
 
             yield return new WaitForSeconds(distance / rigidbody.velocity.magnitude);
         }

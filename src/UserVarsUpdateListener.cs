@@ -59,7 +59,7 @@ public class UserVarsUpdateListener : MonoBehaviour
         foreach (string changedVar in (ArrayList) evt.Params["changedVars"])
         {
             List<KeyMethod> matchedKeyMethods = KeyMethodMap.FindAll(method => method.Key == changedVar);
-            foreach (KeyMethod keyVal in matchedKeyMethods)
+            foreach (KeyMethod keyMethod in matchedKeyMethods)
             {
                 UserVariable userVar = user.GetVariable(changedVar);
                 // Only string, bool, int, double and object variables are forwarded; other types,
@@ -67,19 +67,19 @@ public class UserVarsUpdateListener : MonoBehaviour
                 switch (userVar.Type) 
                 {
                     case VariableType.STRING:
-                        keyVal.Invoke(userVar.GetStringValue());
+                        keyMethod.Invoke(userVar.GetStringValue());
                         break;
                     case VariableType.BOOL:
-                        keyVal.Invoke(userVar.GetBoolValue());
+                        keyMethod.Invoke(userVar.GetBoolValue());
                         break;
                     case VariableType.INT:
-                        keyVal.Invoke(userVar.GetIntValue());
+                        keyMethod.Invoke(userVar.GetIntValue());
                         break;
                     case VariableType.DOUBLE:
-                        keyVal.Invoke(userVar.GetDoubleValue());
+                        keyMethod.Invoke(userVar.GetDoubleValue());
                         break;
                     case VariableType.OBJECT:
-                        keyVal.Invoke(userVar.GetSFSObjectValue());
+                        keyMethod.Invoke(userVar.GetSFSObjectValue());
                         break;
                 }
             }

@@ -101,7 +101,7 @@ public class SmartfoxManager : Singleton<SmartfoxManager>
 
     public Smartfox.BaseEventUnityEvent OnMMOItemVariablesUpdate;
 
-    private bool initCypto = false;
+    private bool initCrypto = false;
     private SmartFox sfs;
 
     public User Myself
@@ -323,9 +323,9 @@ public class SmartfoxManager : Singleton<SmartfoxManager>
     {
         if ((bool) evt.Params["success"] == true)
         {
-            // initCypto is never set true here, so the crypto step is skipped and success is
+            // initCrypto is never set true here, so the crypto step is skipped and success is
             // reported directly.
-            if (this.initCypto)
+            if (this.initCrypto)
             {
                 this.sfs.InitCrypto();
             }

@@ -90,8 +90,8 @@ namespace CrazySub.Battle
 
                 GameObject explosionBubble = Instantiate(ExplosionBubblePrefab, transform.position, Quaternion.identity);
 
-                var shape2 = explosionBubble.GetComponent<ParticleSystem>().shape;
-                shape2.radius = radius;
+                var bubbleShape = explosionBubble.GetComponent<ParticleSystem>().shape;
+                bubbleShape.radius = radius;
             }
             IsExploded = true;
             OnExplosion.Invoke();
