@@ -87,11 +87,8 @@ public class CameraFollow : MonoBehaviour
 	/// </summary>
 	Vector3 Track(Transform targetTransform)
 	{
-		var pX = transform.position.x;
-		var pY = transform.position.y;
-
-		pX = Mathf.Lerp(transform.position.x, targetTransform.position.x, xSmooth * Time.deltaTime);
-		pY = Mathf.Lerp(transform.position.y, targetTransform.position.y, ySmooth * Time.deltaTime);
+		var pX = Mathf.Lerp(transform.position.x, targetTransform.position.x, xSmooth * Time.deltaTime);
+		var pY = Mathf.Lerp(transform.position.y, targetTransform.position.y, ySmooth * Time.deltaTime);
 
 		pX = Mathf.Clamp(pX, minXAndY.x, maxXAndY.x);
 		pY = Mathf.Clamp(pY, minXAndY.y, maxXAndY.y);

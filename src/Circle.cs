@@ -27,7 +27,7 @@ public class Circle : MonoBehaviour
 			x = Mathf.Sin(Mathf.Deg2Rad * angle) * radius * 0.5f;
 			y = Mathf.Cos(Mathf.Deg2Rad * angle) * radius * 0.5f;
 			line.SetPosition(i, new Vector2(x, y));
-			angle += (totalAngle / 20.0f);
+			angle += (totalAngle / line.positionCount);
 		}
 	}
 }

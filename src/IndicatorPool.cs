@@ -23,13 +23,11 @@ public class IndicatorPool : ObjectPool<Indicator>
                 indicator.Id = user.Id;
                 // The listener needs the user id so later user-variable updates move this
                 // indicator.
-                var userVarsUpdateListener = indicator.GetComponent<UserVarsUpdateListener>();
-                userVarsUpdateListener.UserId = user.Id;
+                indicator.GetComponent<UserVarsUpdateListener>().UserId = user.Id;
 
                 // Starts at the point where the user entered the area of interest until a variable
                 // update arrives.
-                var position = new Vector2(user.AOIEntryPoint.FloatX, user.AOIEntryPoint.FloatY);
-                indicator.Position = position;
+                indicator.Position = new Vector2(user.AOIEntryPoint.FloatX, user.AOIEntryPoint.FloatY);
 
                 // Fires once for each newly tracked opponent, not for repeats.
                 OnEnemyDetected.Invoke();

@@ -29,8 +29,7 @@ public class KeyMethod
             {
                 Type type = keyComponent.GetType();
                 PropertyInfo keyProperty = type.GetProperty(propertyName);
-                var name = keyProperty.GetValue(keyComponent, null) as string;
-                return name;
+                return keyProperty.GetValue(keyComponent, null) as string;
             }
 
             return key;

@@ -24,8 +24,7 @@ public class KeyValue
             {
                 Type type = keyComponent.GetType();
                 PropertyInfo keyProperty = type.GetProperty(propertyName);
-                var name = keyProperty.GetValue(keyComponent, null) as string;
-                return name;
+                return keyProperty.GetValue(keyComponent, null) as string;
             }
 
             return key;

@@ -66,8 +66,7 @@ public class ObjectPool<T> : MonoBehaviour where T : ObjectId
     /// </summary>
     public T GetActiveObject(int id)
     {
-        T activeObject = pooledObjects.Find(pooledObject => pooledObject.Id == id);
-        return activeObject;
+        return pooledObjects.Find(pooledObject => pooledObject.Id == id);
     }
 
     public List<T> GetActiveObjects()
